@@ -1,0 +1,30 @@
+using UnityEngine;
+/// <summary>
+/// Holds its body static if isInitStop is set, then on a message frees it and gives one impulse
+/// along forceDirection's up at that point.
+/// </summary>
+public class ForceScript : TK2DRootObject
+{
+    public float power;
+    public Transform forceDirection;
+    public bool isInitStop;    
+    private void Start()
+    {
+        rgdBoby2D = GetComponent<Rigidbody2D>();
+        if (isInitStop)
+        {
+            // rgdBoby2D must be present, since Start and OnMessage both use it without a null
+            // check.
+            rgdBoby2D.bodyType = RigidbodyType2D.Static;
+        }
+    }
+
+    private void OnTriggerStay2D(Collider2D collision)
+    {
+    }
+    public override void OnMessage(TK2DRootObject tK2DRootObject, MyEventParameter args = null)
+    {
+        rgdBoby2D.bodyType = RigidbodyType2D.Dynamic;
+        rgdBoby2D.AddForceAtPosition(new Vector2(forceDirection.up.x, forceDirection.up.y) * power, forceDirection.position, ForceMode2D.Impulse);
+    }
+}

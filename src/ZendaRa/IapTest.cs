@@ -1,0 +1,12 @@
+using UnityEngine;
+using ZendaRa;
+
+namespace ZendaRa
+{
+    public class IapTest : MonoBehaviour
+    {
+        void Update()
+        {
+        }
+    }
+}
