@@ -402,7 +402,8 @@ public class Character : TK2DRootObject
             this.ThighTurn(Direction.Down);
             this.LegTurn(Direction.Down);
         }
-        if (FightSceneView.Instance.moveBack == false && FightSceneView.Instance.moveForward == false && FightSceneView.Instance.turnLeft == false && FightSceneView.Instance.turnRight == false)
+        if (FightSceneView.Instance.moveBack == false && FightSceneView.Instance.moveForward == false && FightSceneView.Instance.turnLeft == false && FightSceneView.Instance.turnRight == false
+            && !Input.GetKey(KeyCode.LeftArrow) && !Input.GetKey(KeyCode.RightArrow) && !Input.GetKey(KeyCode.UpArrow) && !Input.GetKey(KeyCode.DownArrow))
         {
             LittleArmTurn(Direction.None);
             BigArmTurn(Direction.None);

@@ -6,7 +6,7 @@ using System.Collections;
 
 namespace ZendaRa
 {
-    public class XJEventManager
+    public class XJEventManager : Singleton<XJEventManager>
     {
         private Dictionary<string, EventHandler> xjEventDictionary;
         private HashSet<string> eventKeyHashSet;

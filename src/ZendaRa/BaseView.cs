@@ -1,0 +1,32 @@
+using UnityEngine;
+
+namespace ZendaRa
+{
+    /// <summary>
+    /// 界面基类：由 ContextManager 在入栈、出栈时调用
+    /// </summary>
+    public class BaseView : MonoBehaviour
+    {
+        public virtual void InitOnce(BaseContext context)
+        {
+        }
+
+        public virtual void OnEnter(BaseContext context)
+        {
+            gameObject.SetActive(true);
+        }
+
+        public virtual void OnExit(BaseContext context)
+        {
+            gameObject.SetActive(false);
+        }
+
+        public virtual void OnPause(BaseContext context)
+        {
+        }
+
+        public virtual void OnResume(BaseContext context)
+        {
+        }
+    }
+}

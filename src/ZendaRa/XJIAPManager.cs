@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace ZendaRa
+{
+    /// <summary>
+    /// 内购管理
+    /// </summary>
+    public class XJIAPManager : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace ZendaRa
+{
+    public enum ZendaRaObjectType
+    {
+    }
+}

@@ -1,0 +1,200 @@
+// Stand-in for Unity's Component, Behaviour and MonoBehaviour (coroutines), and the yield instructions.
+using System;
+using System.Collections;
+
+namespace UnityEngine
+{
+    public class Component : Object
+    {
+        [NonSerialized] internal GameObject owner;
+
+        public GameObject gameObject
+        {
+            get { return owner; }
+            internal set { owner = value; }
+        }
+
+        public Transform transform
+        {
+            get { return owner.transform; }
+        }
+
+        public override string name
+        {
+            get { return owner.name; }
+            set { owner.name = value; }
+        }
+
+        public string tag
+        {
+            get { return owner.tag; }
+            set { owner.tag = value; }
+        }
+
+        public T GetComponent<T>()
+        {
+            return owner.GetComponent<T>();
+        }
+
+        public T[] GetComponents<T>()
+        {
+            return owner.GetComponents<T>();
+        }
+
+        public T GetComponentInChildren<T>(bool includeInactive = false)
+        {
+            return owner.GetComponentInChildren<T>(includeInactive);
+        }
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        {
+            return owner.GetComponentsInChildren<T>(includeInactive);
+        }
+
+        public void SendMessage(string methodName, object value = null)
+        {
+            owner.SendMessage(methodName, value);
+        }
+    }
+
+    public class Behaviour : Component
+    {
+        [NonSerialized] internal bool live;
+        private bool enabledSelf = true;
+
+        public bool enabled
+        {
+            get { return enabledSelf; }
+            set
+            {
+                if (enabledSelf == value)
+                {
+                    return;
+                }
+                enabledSelf = value;
+                if (this is MonoBehaviour mb && mb.awoken && gameObject.activeInHierarchy)
+                {
+                    Engine.SetLive(mb, value);
+                }
+            }
+        }
+
+        public bool isActiveAndEnabled
+        {
+            get { return enabledSelf && owner.activeInHierarchy; }
+        }
+    }
+
+    public class MonoBehaviour : Behaviour
+    {
+        [NonSerialized] internal bool awoken;
+        [NonSerialized] internal bool started;
+
+        public Coroutine StartCoroutine(IEnumerator routine)
+        {
+            if (!gameObject.activeInHierarchy)
+            {
+                Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
+                return null;
+            }
+            var co = new Coroutine(this, routine);
+            Engine.coroutines.Add(co);
+            co.Step();
+            return co;
+        }
+
+        public void StopCoroutine(IEnumerator routine)
+        {
+            Engine.coroutines.ForEach(c => c.done |= c.owner == this && c.routine == routine);
+        }
+
+        public void StopAllCoroutines()
+        {
+            Engine.coroutines.ForEach(c => c.done |= c.owner == this);
+        }
+
+        public static void print(object message)
+        {
+            Debug.Log(message);
+        }
+    }
+
+    public class YieldInstruction
+    {
+    }
+
+    public sealed class WaitForSeconds : YieldInstruction
+    {
+        internal float seconds;
+
+        public WaitForSeconds(float seconds)
+        {
+            this.seconds = seconds;
+        }
+    }
+
+    public sealed class WaitForEndOfFrame : YieldInstruction
+    {
+    }
+
+    public sealed class WaitForFixedUpdate : YieldInstruction
+    {
+    }
+
+    public sealed class Coroutine : YieldInstruction
+    {
+        internal MonoBehaviour owner;
+        internal IEnumerator routine;
+        internal bool done;
+        internal object waitFor;
+        internal double resumeAt;
+
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine)
+        {
+            this.owner = owner;
+            this.routine = routine;
+        }
+
+        // Runs the routine to its next yield and notes what it waits for.
+        internal void Step()
+        {
+            if (done)
+            {
+                return;
+            }
+            try
+            {
+                done = !routine.MoveNext();
+            }
+            catch (Exception e)
+            {
+                done = true;
+                Debug.LogException(e);
+            }
+            waitFor = done ? null : routine.Current;
+            if (waitFor is WaitForSeconds w)
+            {
+                resumeAt = Time.timeD + w.seconds;
+            }
+        }
+
+        internal bool Ready(bool endOfFrame, bool fixedStep)
+        {
+            switch (waitFor)
+            {
+                case WaitForEndOfFrame _:
+                    return endOfFrame;
+                case WaitForFixedUpdate _:
+                    return fixedStep;
+                case WaitForSeconds _:
+                    return !endOfFrame && !fixedStep && Time.timeD >= resumeAt - 1e-6;
+                case AsyncOperation op:
+                    return !endOfFrame && !fixedStep && op.isDone;
+                case Coroutine other:
+                    return !endOfFrame && !fixedStep && other.done;
+                default:
+                    return !endOfFrame && !fixedStep;
+            }
+        }
+    }
+}
