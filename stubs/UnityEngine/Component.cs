@@ -148,6 +148,7 @@ namespace UnityEngine
         internal bool done;
         internal object waitFor;
         internal double resumeAt;
+        internal int yieldFrame;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
@@ -172,14 +173,20 @@ namespace UnityEngine
                 Debug.LogException(e);
             }
             waitFor = done ? null : routine.Current;
+            yieldFrame = Time.frameCount;
             if (waitFor is WaitForSeconds w)
             {
                 resumeAt = Time.timeD + w.seconds;
             }
         }
 
+        // What a routine waits for is looked at from the frame after the one in which it yielded.
         internal bool Ready(bool endOfFrame, bool fixedStep)
         {
+            if (Time.frameCount == yieldFrame && !(waitFor is WaitForEndOfFrame))
+            {
+                return false;
+            }
             switch (waitFor)
             {
                 case WaitForEndOfFrame _:

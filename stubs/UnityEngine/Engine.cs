@@ -23,6 +23,7 @@ namespace UnityEngine
         /// <summary>Runs one frame: Start, fixed steps with physics, Update, coroutines, end of frame.</summary>
         public static void Frame()
         {
+            Time.frameCount++;
             Time.inFixedStep = false;
             Time.deltaTime = frameTime * Time.timeScale;
             Time.timeD += Time.deltaTime;
@@ -52,7 +53,6 @@ namespace UnityEngine
             }
             ResumeCoroutines(true, false);
             EndOfFrame();
-            Time.frameCount++;
         }
 
         public static void Frames(int count)
