@@ -3,7 +3,8 @@ using UnityEngine;
 namespace ZendaRa
 {
     /// <summary>
-    /// 界面基类：由 ContextManager 在入栈、出栈时调用
+    /// 界面基类：由 ContextManager 在入栈、出栈时调用. Entering shows the view and exiting hides it;
+    /// a paused view, under another one, does not update until it resumes.
     /// </summary>
     public class BaseView : MonoBehaviour
     {
@@ -23,10 +24,12 @@ namespace ZendaRa
 
         public virtual void OnPause(BaseContext context)
         {
+            enabled = false;
         }
 
         public virtual void OnResume(BaseContext context)
         {
+            enabled = true;
         }
     }
 }
