@@ -236,6 +236,7 @@ namespace ZendaRa.Racing
             {
                 actorState = ActorState.Finish;
                 transform.position = pos;
+                rgdBoby2D.velocity = Vector2.zero;
 
                 //送到目的地
                 OnEnd();
@@ -283,6 +284,7 @@ namespace ZendaRa.Racing
                 // Snaps through the rigidbody position, while the outward trip sets
                 // transform.position.
                 rgdBoby2D.position = startPos;
+                rgdBoby2D.velocity = Vector2.zero;
 
                 //回到初始位置
                 OnResume();

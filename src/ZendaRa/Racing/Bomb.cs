@@ -156,7 +156,10 @@ namespace ZendaRa.Racing
             }
 
             //调整方向
-            rgdBoby2D.rotation = Quaternion.FromToRotation(Vector3.right, rgdBoby2D.velocity).eulerAngles.z;
+            if (rgdBoby2D.velocity != Vector2.zero)
+            {
+                rgdBoby2D.rotation = Quaternion.FromToRotation(Vector3.right, rgdBoby2D.velocity).eulerAngles.z;
+            }
         }
 
         /// <summary>
