@@ -78,11 +78,6 @@ namespace UnityEngine
                 }
             }
         }
-
-        public bool isActiveAndEnabled
-        {
-            get { return enabledSelf && owner.activeInHierarchy; }
-        }
     }
 
     public class MonoBehaviour : Behaviour
@@ -106,11 +101,6 @@ namespace UnityEngine
         public void StopCoroutine(IEnumerator routine)
         {
             Engine.coroutines.ForEach(c => c.done |= c.owner == this && c.routine == routine);
-        }
-
-        public void StopAllCoroutines()
-        {
-            Engine.coroutines.ForEach(c => c.done |= c.owner == this);
         }
 
         public static void print(object message)

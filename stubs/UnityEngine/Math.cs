@@ -65,10 +65,6 @@ namespace UnityEngine
             this.z = z;
         }
 
-        public Vector3(float x, float y) : this(x, y, 0)
-        {
-        }
-
         public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
         public static Vector3 one { get { return new Vector3(1, 1, 1); } }
         public static Vector3 up { get { return new Vector3(0, 1, 0); } }
@@ -301,6 +297,5 @@ namespace UnityEngine
         }
 
         public static Color red { get { return new Color(1, 0, 0); } }
-        public static Color white { get { return new Color(1, 1, 1); } }
     }
 }

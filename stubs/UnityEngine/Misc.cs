@@ -105,22 +105,14 @@ namespace UnityEngine
         public AudioClip clip;
         public bool loop;
 
-        public bool isPlaying { get; private set; }
-
         public void Play()
         {
-            isPlaying = true;
             Sound(clip);
         }
 
         public void PlayOneShot(AudioClip oneShot)
         {
             Sound(oneShot);
-        }
-
-        public void Stop()
-        {
-            isPlaying = false;
         }
 
         private void Sound(AudioClip played)

@@ -159,11 +159,6 @@ namespace UnityEngine
     {
     }
 
-    public class CircleCollider2D : Collider2D
-    {
-        public float radius = 0.5f;
-    }
-
     public struct JointMotor2D
     {
         public float motorSpeed;

@@ -54,12 +54,6 @@ namespace UnityEngine
             set { rotation = Quaternion.Euler(value); }
         }
 
-        public Vector3 localEulerAngles
-        {
-            get { return localRotation.eulerAngles; }
-            set { localRotation = Quaternion.Euler(value); }
-        }
-
         public Vector3 up
         {
             get { return rotation * Vector3.up; }
@@ -142,11 +136,6 @@ namespace UnityEngine
                 parentTransform.children.Remove(this);
                 parentTransform.children.Insert(Math.Min(index, parentTransform.children.Count), this);
             }
-        }
-
-        public int GetSiblingIndex()
-        {
-            return parentTransform == null ? 0 : parentTransform.children.IndexOf(this);
         }
 
         public void SetAsLastSibling()
