@@ -127,10 +127,6 @@ namespace UnityEngine
     {
     }
 
-    public sealed class WaitForFixedUpdate : YieldInstruction
-    {
-    }
-
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
@@ -171,27 +167,17 @@ namespace UnityEngine
         }
 
         // What a routine waits for is looked at from the frame after the one in which it yielded.
-        internal bool Ready(bool endOfFrame, bool fixedStep)
+        internal bool Ready(bool endOfFrame)
         {
-            if (Time.frameCount == yieldFrame && !(waitFor is WaitForEndOfFrame))
+            if (waitFor is WaitForEndOfFrame)
+            {
+                return endOfFrame;
+            }
+            if (endOfFrame || Time.frameCount == yieldFrame)
             {
                 return false;
             }
-            switch (waitFor)
-            {
-                case WaitForEndOfFrame _:
-                    return endOfFrame;
-                case WaitForFixedUpdate _:
-                    return fixedStep;
-                case WaitForSeconds _:
-                    return !endOfFrame && !fixedStep && Time.timeD >= resumeAt - 1e-6;
-                case AsyncOperation op:
-                    return !endOfFrame && !fixedStep && op.isDone;
-                case Coroutine other:
-                    return !endOfFrame && !fixedStep && other.done;
-                default:
-                    return !endOfFrame && !fixedStep;
-            }
+            return waitFor is WaitForSeconds ? Time.timeD >= resumeAt - 1e-6 : !(waitFor is AsyncOperation op) || op.isDone;
         }
     }
 }

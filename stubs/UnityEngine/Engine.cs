@@ -36,13 +36,11 @@ namespace UnityEngine
                 Time.inFixedStep = true;
                 Call("FixedUpdate");
                 Physics2D.Step();
-                ResumeCoroutines(false, true);
                 Time.inFixedStep = false;
                 RunStarts();
             }
             Call("Update");
-            ResumeCoroutines(false, false);
-            Call("LateUpdate");
+            ResumeCoroutines(false);
             foreach (var later in nextFrame.ToArray())
             {
                 if (later.frame < Time.frameCount)
@@ -51,7 +49,7 @@ namespace UnityEngine
                     later.action();
                 }
             }
-            ResumeCoroutines(true, false);
+            ResumeCoroutines(true);
             EndOfFrame();
         }
 
@@ -120,7 +118,7 @@ namespace UnityEngine
             }
         }
 
-        private static void ResumeCoroutines(bool endOfFrame, bool fixedStep)
+        private static void ResumeCoroutines(bool endOfFrame)
         {
             foreach (Coroutine co in coroutines.ToArray())
             {
@@ -128,7 +126,7 @@ namespace UnityEngine
                 {
                     co.done = true;
                 }
-                if (!co.done && co.Ready(endOfFrame, fixedStep))
+                if (!co.done && co.Ready(endOfFrame))
                 {
                     co.Step();
                 }
