@@ -18,7 +18,7 @@ namespace UnityEngine
         private static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
         /// <summary>Unscaled seconds each frame lasts.</summary>
-        public static float frameTime = 0.02f;
+        private const float frameTime = 0.02f;
 
         /// <summary>Runs one frame: Start, fixed steps with physics, Update, coroutines, end of frame.</summary>
         public static void Frame()

@@ -44,8 +44,7 @@ namespace UnityEngine
     {
         internal static Dictionary<string, Object> loaded = new Dictionary<string, Object>();
 
-        /// <summary>Stand-in only: the folder that holds the assets.</summary>
-        public static string folder = Path.Combine(AppContext.BaseDirectory, "Resources");
+        private static readonly string folder = Path.Combine(AppContext.BaseDirectory, "Resources");
 
         public static T Load<T>(string path) where T : Object
         {
