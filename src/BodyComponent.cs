@@ -183,7 +183,7 @@ public class BodyComponent : TK2DRootObject
             case InjuredType.TopInjured:
                 // Injuries accumulate: a top break after a bottom break becomes BothInjured, never
                 // downgrading back.
-                if (Status == BodyCompoonentStatus.BottomInjured)
+                if (Status == BodyCompoonentStatus.BottomInjured || Status == BodyCompoonentStatus.BothInjured)
                 {
                     Status = BodyCompoonentStatus.BothInjured;
                 }
@@ -193,7 +193,7 @@ public class BodyComponent : TK2DRootObject
                 }
                 break;
             case InjuredType.BottomInjured:
-                if (Status == BodyCompoonentStatus.TopInjured)
+                if (Status == BodyCompoonentStatus.TopInjured || Status == BodyCompoonentStatus.BothInjured)
                 {
                     Status = BodyCompoonentStatus.BothInjured;
                 }
@@ -226,11 +226,10 @@ public class BodyComponent : TK2DRootObject
     public override void OnForce(Vector3 force)
     {
         var f = (Vector2)force;
-        // The z component is not a force axis here; it carries the ForceMode2D as an integer, and
-        // it also adds to the magnitude tested below.
+        // The z component is not a force axis here; it carries the ForceMode2D as an integer.
         var forceMode = (ForceMode2D)(int)force.z;
         rgdBoby2D.AddForce(f, forceMode);
-        if (force.magnitude > maxEndureForce)
+        if (f.magnitude > maxEndureForce)
         {
             if (bodyType == BodyType.Trunk || bodyType == BodyType.Head)
             {

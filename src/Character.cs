@@ -412,7 +412,7 @@ public class Character : TK2DRootObject
         }
 
         // Holding Z destroys the hip and thigh fixed joints and moves every body part to the
-        // "player" layer. DetachVehicle is set false here, so no OutOfVehicle is posted.
+        // "player" layer. DetachVehicle is set true here; its OutOfVehicle makes the vehicle let go too.
         if (Input.GetKey(KeyCode.Z))
         {
             if (CharacterDead == true)
@@ -423,7 +423,7 @@ public class Character : TK2DRootObject
             {
                 Destroy(joint);
             }
-            this.DetachVehicle = false;
+            this.DetachVehicle = true;
             foreach (BodyComponent item in bodyArray)
             {
                 Utility.SetLayerId(item.transform, LayerMask.NameToLayer("player"));

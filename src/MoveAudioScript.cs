@@ -18,8 +18,6 @@ public class MoveAudioScript : MonoBehaviour {
 	
 	
 	void FixedUpdate () {
-        // prePos is set only in Start, so this measures distance from the start point, not speed;
-        // past 0.2 units the sound repeats even when the object is at rest.
         if((transform.position - prePos).magnitude >= 0.2f)
         {
             audioTimer += Time.fixedDeltaTime;
@@ -28,6 +26,7 @@ public class MoveAudioScript : MonoBehaviour {
 				if(audioName != null && audioName != string.Empty)
 					AudioManager.Instance.PlayTone(audioName);
                 audioTimer = 0;
+                prePos = transform.position;
             }
         }
 	}

@@ -28,8 +28,8 @@ public class Needle : TK2DRootObject
         {
 			if(attackTouchAudio != null && attackTouchAudio != string.Empty)
 				ZendaRa.AudioManager.Instance.PlayTone(attackTouchAudio);
-            // A clone is made on every entry, even for a body already in the dictionary; such a
-            // clone is not recorded in the dictionary.
+            if (itemDic.ContainsKey(collision.transform))
+                return;
             GameObject o = Instantiate(needle.gameObject) as GameObject;
             Joint2D hj = o.GetComponent<Joint2D>();
             if (hj != null)
@@ -45,6 +45,7 @@ public class Needle : TK2DRootObject
 	                if (obj != null)
 	                {
 	                    obj.OnDamage(damage);
+	                    obj.OnNeedle(transform);
 	                }
 					itemDic.Add(collision.transform, o.transform);
 				}

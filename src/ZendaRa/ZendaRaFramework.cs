@@ -243,6 +243,7 @@ namespace ZendaRa
             gameObject.AddComponent<IapResultManager>();
 
             InitGlobalValue();
+            InitNotificationStatus();
 
             yield return new WaitForEndOfFrame();
             if (loadEvent != null)

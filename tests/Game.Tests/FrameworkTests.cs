@@ -43,6 +43,7 @@ public class FrameworkTests
         Assert.NotNull(framework.GetComponent<XJIAPManager>());
         Assert.Equal(1, ClaimTimerHelper.Instance.GetClaimTimer("DailyGift").ContinuePeriods);
         Assert.Equal(1, PlayerPrefs.GetInt(ZendaRaFramework.KEY_ALLOW_RATE_US));
+        Assert.True(Framework.NotificationSwitch && PlayerPrefs.GetInt("notification") == 1);
         Harness.Log.Clear();
         Singleton<XJEventManager>.Instance.PostNotification("iap_event", null, new IapEventArgs(true, "gold"));
         Assert.False(Harness.Logged("无监听者"));
@@ -112,9 +113,11 @@ public class FrameworkTests
             PlayerPrefs.SetInt(ZendaRaFramework.KEY_ALLOW_RATE_US, stored);
             PlayerPrefs.SetInt("claim_last_DailyGift", today - 1);
             PlayerPrefs.SetInt("claim_continue_DailyGift", before);
+            PlayerPrefs.SetInt("notification", stored);
             Engine.Frames(5);
             Assert.Equal(before + 1, ClaimTimerHelper.Instance.GetClaimTimer("DailyGift").ContinuePeriods);
             Assert.Equal(allowed, Framework.AllowRateusPopup);
+            Assert.Equal(stored == 1, Framework.NotificationSwitch);
         }
 
         Framework.AllowRateusPopup = true;

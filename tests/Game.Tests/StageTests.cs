@@ -203,7 +203,7 @@ public class StageTests : IDisposable
         Keys(KeyCode.Z);
         Assert.All(new[] { "pigu/pigu", "datui1/datui1/datui1", "datui2/datui2/datui2" }, p => Assert.Empty(Part<Transform>(p).GetComponents<FixedJoint2D>()));
         Assert.All(parts, p => Assert.Equal(LayerMask.NameToLayer("player"), p.gameObject.layer));
-        Assert.Empty(heard);
+        Assert.Contains("OutOfVehicle", heard);
 
         Keys(KeyCode.LeftArrow);
         Part<BodyComponent>("shenti/shenti/shenti").OnDamage(100);
@@ -266,12 +266,13 @@ public class StageTests : IDisposable
         stage.rider.jointObjectList.Find(j => j.name == "dabi1").brokenRope = rope;
         trunk.injuredSpriteUnion.bottomInjuredSprite = Resources.Load<Sprite>("Art/bottom");
         trunk.injuredSpriteUnion.bothInjuredSprite = Resources.Load<Sprite>("Art/both");
-        foreach (string path in new[] { "shenti/dabi1/dabi1/dabi1", "shenti/dabi1/xiaobi1/xiaobi1/xiaobi1", "shenti/dabi2/xiaobi2/xiaobi2/xiaobi2", "datui1/datui1/datui1", "datui2/xiaotui2/xiaotui2/xiaotui2", "shenti/shenti/shenti" })
+        foreach (string path in new[] { "shenti/dabi1/dabi1/dabi1", "shenti/dabi1/xiaobi1/xiaobi1/xiaobi1", "shenti/dabi2/xiaobi2/xiaobi2/xiaobi2", "datui1/datui1/datui1", "datui2/xiaotui2/xiaotui2/xiaotui2", "shenti/shenti/shenti", "shenti/dabi2/dabi2/dabi2" })
         {
             Break(path);
         }
-        Assert.Equal(new[] { "RightArmBroke", "RightArmBroke", "LeftArmBroke", "RightLegBroke", "LeftLegBroke" }, heard);
+        Assert.Equal(new[] { "RightArmBroke", "RightArmBroke", "LeftArmBroke", "RightLegBroke", "LeftLegBroke", "LeftArmBroke" }, heard);
         Assert.Equal(BodyComponent.BodyCompoonentStatus.TopInjured, Part<BodyComponent>("shenti/dabi1/xiaobi1/xiaobi1/xiaobi1").Status);
+        arm.BodyJointBreak(InjuredType.TopInjured, null);
         Assert.Equal(BodyComponent.BodyCompoonentStatus.BothInjured, arm.Status);
         Assert.Equal(BodyComponent.BodyCompoonentStatus.BothInjured, trunk.Status);
         Assert.Equal("both", trunk.SpriteRenderer.sprite.name);
@@ -316,8 +317,8 @@ public class StageTests : IDisposable
         Assert.True(blood == null);
 
         trunk.OnNeedle(null);
-        head.OnForce(new Vector3(30, 0, 1));
-        Assert.Equal(30, head.Rgdbody2D.velocity.x, 3);
+        head.OnForce(new Vector3(50, 0, 1));
+        Assert.Equal(50, head.Rgdbody2D.velocity.x, 3);
         Assert.DoesNotContain(head.explodeGameObjs, p => p.activeSelf);
         Assert.Empty(heard);
         head.OnForce(new Vector3(0, 60, 0));

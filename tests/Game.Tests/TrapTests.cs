@@ -178,7 +178,9 @@ public class TrapTests
         HingeJoint2D joint = clone.GetComponent<HingeJoint2D>();
         Send(needle, "OnTriggerExit2D", s.mainPart);
         Assert.Null(joint.connectedBody);
-        Assert.True(clone == null);
+        Assert.True(clone == null && GameObject.Find("pin(Clone)") == null);
+        needle.SendMessage("OnTriggerEnter2D", s.rider.transform.Find("Player/pigu/shenti/tou/tou/tou").GetComponent<Collider2D>());
+        Assert.True(Character.Instante.CharacterDead);
     }
 
     [Fact]
@@ -327,7 +329,9 @@ public class TrapTests
         bomb.SendMessage("OnTriggerStay2D", s.mainPart);
         Assert.Equal(0, Tones("Bomb"));
         Vector3 at = bomb.transform.position;
-        bomb.SendMessage("OnTriggerStay2D", Put<BoxCollider2D>("Ground", 0, 0, 11));
+        BoxCollider2D ground = Put<BoxCollider2D>("Ground", 0, 0, 11);
+        bomb.SendMessage("OnTriggerStay2D", ground);
+        bomb.SendMessage("OnTriggerStay2D", ground);
         Assert.Equal(1, Tones("Bomb"));
         still.OnForce(Vector3.zero);
         Assert.Equal(2, Tones("Bomb"));
@@ -383,6 +387,7 @@ public class TrapTests
         Engine.Frames(10);
         Assert.True(follow != null);
         follow.SendMessage("OnTriggerEnter2D", s.mainPart);
+        follow.SendMessage("OnTriggerEnter2D", s.mainPart);
         Engine.Frames(8);
         Assert.True(follow == null);
         Near(new Vector2(15, 0), V(b));
@@ -394,13 +399,20 @@ public class TrapTests
     public void BridgeAndRopeBuildTheirChains()
     {
         s = Harness.EnterStage(0);
-        var bridge = Put<Bridge>("Bridge", 0, -10).gameObject;
-        Rigidbody2D left = Scenes.Add<Rigidbody2D>(bridge, "stubL"), right = Scenes.Add<Rigidbody2D>(bridge, "stubR");
-        HingeJoint2D middle = Scenes.Add<HingeJoint2D>(bridge, "stubM");
-        middle.gameObject.AddComponent<Rigidbody2D>();
-        middle.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(1.5f, 1);
-        middle.transform.localPosition = new Vector3(1, 0, 0);
-        right.transform.localPosition = new Vector3(10, 0, 0);
+        Func<float, GameObject> build = rightX =>
+        {
+            var built = Put<Bridge>("Bridge", 0, -10).gameObject;
+            Scenes.Add<Rigidbody2D>(built, "stubL");
+            Scenes.Add<Rigidbody2D>(built, "stubR").transform.localPosition = new Vector3(rightX, 0, 0);
+            HingeJoint2D stub = Scenes.Add<HingeJoint2D>(built, "stubM");
+            stub.gameObject.AddComponent<Rigidbody2D>();
+            stub.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(1.5f, 1);
+            stub.transform.localPosition = new Vector3(1, 0, 0);
+            return built;
+        };
+        GameObject bridge = build(10), plank = build(1);
+        Rigidbody2D left = bridge.transform.Find("stubL").GetComponent<Rigidbody2D>(), right = bridge.transform.Find("stubR").GetComponent<Rigidbody2D>();
+        HingeJoint2D middle = bridge.transform.Find("stubM").GetComponent<HingeJoint2D>();
         var rope = Put<Rope>("Rope", 0).gameObject;
         rope.GetComponent<Rope>().ropeSpacing = 0.5f;
         rope.GetComponent<Rope>().ropeStrength = 70;
@@ -421,6 +433,7 @@ public class TrapTests
         HingeJoint2D[] ends = last.GetComponents<HingeJoint2D>();
         Assert.Same(bridge.transform.Find("node5").GetComponent<Rigidbody2D>(), ends[0].connectedBody);
         Assert.Same(right, ends[1].connectedBody);
+        Assert.Same(plank.transform.Find("stubR").GetComponent<Rigidbody2D>(), plank.transform.Find("stubM").GetComponents<HingeJoint2D>()[1].connectedBody);
 
         Near(top.transform.position, rope.transform.position);
         Near(new Vector3(0, -1.5f, 0), rope.transform.Find("n3").localPosition);
@@ -484,9 +497,14 @@ public class TrapTests
         Engine.Frame();
 
         Send(range, "OnTriggerEnter2D", s.mainPart);
+        Time.timeScale = 0;
+        Engine.Frame();
         Near(new Vector3(0, 2.8f, 0), range.device.position);
         Near(range.device.position, range.transform.position);
-        Send(range, "OnTriggerExit2D", s.mainPart, 2);
+        Send(range, "OnTriggerExit2D", s.mainPart);
+        Near(new Vector3(0, 2.8f, 0), range.device.position);
+        Time.timeScale = 1;
+        Engine.Frame();
         Near(new Vector3(0, 3, 0), range.device.position);
         Send(range, "OnTriggerEnter2D", s.mainPart, 11);
         range.SendMessage("OnTriggerExit2D", s.mainPart);
@@ -627,6 +645,9 @@ public class TrapTests
         Assert.Equal(0, Tones("Stone"));
         Engine.Frames(40);
         Assert.Equal(1, Tones("Stone"));
+        rolling.velocity = Vector2.zero;
+        Engine.Frames(150);
+        Assert.Equal(2, Tones("Stone"));
         ground.SendMessage("OnCollisionEnter2D", new Collision2D(s.mainPart.gameObject));
         Assert.Equal(1, Tones("OnGround"));
     }

@@ -210,8 +210,8 @@ namespace ZendaRa.Racing
         //触碰到Collider
         private void OnTriggerStay2D(Collider2D collider)
         {
-            // OnTriggerStay2D fires every step while overlapping, so a bomb that survives to the
-            // next step could explode again; Destroy only takes effect at the end of the frame.
+            if (isFinishExplode)
+                return;
             if (collider.gameObject.layer == LayerMask.NameToLayer("ground") && isTouchGround)
             {
                 Explode(null);

@@ -18,13 +18,11 @@ namespace ZendaRa.Racing
             stubM = transform.Find("stubM");
             float itemWidth = stubM.GetComponent<BoxCollider2D>().size.x;
             Rigidbody2D preRgd = stubM.GetComponent<Rigidbody2D>();
-            GameObject o = null;
+            GameObject o = stubM.gameObject;
             float length = Vector2.Distance(stubL.position, stubM.position) + Vector2.Distance(stubR.position, stubM.position);
             // The count of planks is the stub path length over the plank width, rounded; a path of
             // 10 with width 1.5 gives 7, so 6 clones are added after stubM.
             int itemNum = Mathf.RoundToInt(length / itemWidth);
-            // If itemNum is 1 or less no clone is made, o stays null and adding the right hinge
-            // fails.
             for (int i = 1; i < itemNum; i++)
             {
                 o = Instantiate(stubM.gameObject) as GameObject;

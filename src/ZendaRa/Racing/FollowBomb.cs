@@ -38,6 +38,7 @@ namespace ZendaRa.Racing
         private IEnumerator DelayExplode(float time)
         {
             yield return new WaitForSeconds(time);
+            if (isFinishExplode) yield break;
             Explode(null);
         }
 

@@ -48,9 +48,7 @@ namespace ZendaRa.Racing
         {
             if (isFollowing)
             {
-                // Movement uses the fixed step even in Update, so speed is about 10 times
-                // fixedDeltaTime per frame, not per second.
-                device.position = Vector3.MoveTowards(device.position, target.transform.position, Time.fixedDeltaTime * 10);
+                device.position = Vector3.MoveTowards(device.position, target.transform.position, Time.deltaTime * 10);
                 transform.position = device.position;
                 // The distance of one unit sets the lock; after that isFinish stops all enter and
                 // exit handling.
@@ -62,7 +60,7 @@ namespace ZendaRa.Racing
             }
             else if (!isFinish)
             {
-                device.position = Vector3.MoveTowards(device.position, orgPos, Time.fixedDeltaTime * 10);
+                device.position = Vector3.MoveTowards(device.position, orgPos, Time.deltaTime * 10);
             }
             // After lock the device and this range copy the target's position every frame.
             if (isFinish && target!=null && device !=null)
