@@ -2,6 +2,7 @@
 // frames, builds each scene's objects when it loads, clicks and holds the controls a player would,
 // sends the finish trigger's message, and the console shows what the game did.
 using System;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -14,14 +15,33 @@ public static class Program
         SceneManager.sceneLoaded += Scenes.Build;
         SceneManager.sceneLoaded += (scene, mode) => Say("scene loaded: " + scene.name);
         new GameObject("Launcher").AddComponent<Launcher>();
-        Engine.Frames(5);
+        // Frames at their real pace until the home view is up; with server time, past the 20 s timeout.
+        GameObject homeView = null;
+        for (int i = 0; i < 1100 && homeView == null; i++)
+        {
+            Engine.Frame();
+            Thread.Sleep(20);
+            homeView = GameObject.Find("Canvas/MainSceneView(Clone)");
+        }
+        if (homeView == null)
+        {
+            Say("the game did not reach the home screen");
+            return;
+        }
 
-        HomeSceneView home = GameObject.Find("Canvas/MainSceneView(Clone)").GetComponent<HomeSceneView>();
+        HomeSceneView home = homeView.GetComponent<HomeSceneView>();
         for (int i = 0; i < home.Levels_1.Count; i++)
         {
             Transform button = home.Levels_1[i].transform;
             Say("character One, stage button " + (i + 1) + ": " + (button.Find("Lock").gameObject.activeSelf ? "locked" : "number " + button.Find("Num").GetComponent<Text>().text + ", best time '" + button.Find("Time").GetComponent<Text>().text + "'"));
         }
+        Say("click Settings");
+        home.Setting_Button.onClick.Invoke();
+        GameObject setting = GameObject.Find("Canvas/SettingView(Clone)");
+        Say("settings view open: " + setting.activeSelf + ", home view updating: " + home.enabled);
+        Say("click the settings mask");
+        setting.transform.Find("mask").GetComponent<IPointerClickHandler>().OnPointerClick(new PointerEventData(null));
+        Say("settings view open: " + setting.activeSelf + ", home view updating: " + home.enabled);
         Say("click character Two");
         home.Characters[1].onClick.Invoke();
         Say("previews shown: " + string.Join(", ", Array.ConvertAll(new[] { 0, 1, 2, 3 }, i => MainSceneManager.Instance.transform.GetChild(i).gameObject.activeSelf)));

@@ -1,24 +1,44 @@
 // Stand-in for the game's time server: a loopback HTTP server that answers every GET with
-// {"status":true,"time":<seconds since 1970>} from this machine's clock.
+// {"status":true,"time":<seconds since 1970>} from this machine's clock. Run on its own, it serves at
+// the port of the game's setting (networkConfig.timeStampUrl in GameData/ZendaRaData) until stopped.
 using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Text.Json;
+using System.Threading;
 using System.Threading.Tasks;
 
 public sealed class TimeServer : IDisposable
 {
-    private readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+    private readonly TcpListener listener;
 
     /// <summary>The address to put in the game's NetworkConfig.</summary>
     public string Url { get; }
 
-    public TimeServer()
+    /// <summary>Serves on a free port.</summary>
+    public TimeServer() : this(0)
     {
+    }
+
+    public TimeServer(int port)
+    {
+        listener = new TcpListener(IPAddress.Loopback, port);
         listener.Start();
         Url = "http://localhost:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/time";
         Task.Run(Serve);
+    }
+
+    public static void Main()
+    {
+        string data = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "ZendaRaData.json"));
+        string url = JsonDocument.Parse(data).RootElement.GetProperty("networkConfig").GetProperty("timeStampUrl").GetString();
+        using (var server = new TimeServer(new Uri(url).Port))
+        {
+            Console.WriteLine("Time server at " + server.Url + " until stopped (Ctrl+C)");
+            Thread.Sleep(Timeout.Infinite);
+        }
     }
 
     private async Task Serve()

@@ -200,17 +200,20 @@ public class HomeTests
     [Fact]
     public void MaskClickPopsOnlyWhenTouchToClose()
     {
-        Harness.Boot();
-        Singleton<ContextManager>.Instance.Push(new SettingViewContext());
+        HomeSceneView home = Harness.Boot();
+        home.Setting_Button.onClick.Invoke();
         GameObject setting = View("SettingView");
+        UIMask mask = setting.transform.GetChild(0).GetComponent<UIMask>();
 
-        GameObject keep = UIMask.Create(new Color(0, 0, 0, 0.5f), setting.transform, false);
-        keep.GetComponent<UIMask>().OnPointerClick(new PointerEventData(EventSystem.current));
-        Assert.True(setting.activeSelf);
-
-        GameObject close = UIMask.Create(new Color(0, 0, 0, 0.5f), setting.transform, true);
-        Assert.Same(close.transform, setting.transform.GetChild(0));
-        close.GetComponent<UIMask>().OnPointerClick(new PointerEventData(EventSystem.current));
+        mask.OnPointerClick(new PointerEventData(EventSystem.current));
         Assert.False(setting.activeSelf);
+        Assert.True(home.enabled);
+        home.Characters[1].onClick.Invoke();
+        Assert.Equal(1, home.CurrentChooseCharacter);
+
+        home.Setting_Button.onClick.Invoke();
+        mask.touchToClose = false;
+        mask.OnPointerClick(new PointerEventData(EventSystem.current));
+        Assert.True(setting.activeSelf);
     }
 }
