@@ -3,8 +3,9 @@ using UnityEngine;
 namespace ZendaRa
 {
     /// <summary>
-    /// 界面基类：由 ContextManager 在入栈、出栈时调用. Entering shows the view and exiting hides it;
-    /// a paused view, under another one, does not update until it resumes.
+    /// The base of the views, called by ContextManager as contexts are pushed and popped. Entering
+    /// shows the view and exiting hides it; a paused view, under another one, does not update until
+    /// it resumes.
     /// </summary>
     public class BaseView : MonoBehaviour
     {

@@ -4,8 +4,8 @@ using UnityEngine;
 namespace ZendaRa
 {
     /// <summary>
-    /// 界面栈：Push pauses the top view and shows the new one; Pop exits the top view and resumes
-    /// the one below.
+    /// The view stack: Push pauses the top view and shows the new one; Pop exits the top view and
+    /// resumes the one below.
     /// </summary>
     public class ContextManager : Singleton<ContextManager>
     {

@@ -37,33 +37,24 @@ namespace ZendaRa
     [Serializable]
     public class SceneTransitionConfig
     {
-        public static SceneTransitionConfig Instance;
-
         public void Init()
         {
-            Instance = this;
         }
     }
 
     [Serializable]
     public class FontConfig
     {
-        public static FontConfig Instance;
-
         public void Init()
         {
-            Instance = this;
         }
     }
 
     [Serializable]
     public class SpriteCollectionConfig
     {
-        public static SpriteCollectionConfig Instance;
-
         public void Init()
         {
-            Instance = this;
         }
     }
 

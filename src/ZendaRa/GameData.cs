@@ -12,7 +12,6 @@ namespace ZendaRa
     [Serializable]
     public class CharacterData
     {
-        public string ID;
         public string[] Stage;
         public string[] MinTime;
     }

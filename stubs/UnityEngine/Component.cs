@@ -41,14 +41,14 @@ namespace UnityEngine
             return owner.GetComponents<T>();
         }
 
-        public T GetComponentInChildren<T>(bool includeInactive = false)
+        public T GetComponentInChildren<T>()
         {
-            return owner.GetComponentInChildren<T>(includeInactive);
+            return owner.GetComponentInChildren<T>();
         }
 
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        public T[] GetComponentsInChildren<T>()
         {
-            return owner.GetComponentsInChildren<T>(includeInactive);
+            return owner.GetComponentsInChildren<T>();
         }
 
         public void SendMessage(string methodName, object value = null)

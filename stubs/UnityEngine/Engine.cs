@@ -330,7 +330,6 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None,
         Space,
         UpArrow,
         DownArrow,

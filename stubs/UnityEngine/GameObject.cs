@@ -138,29 +138,29 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public T GetComponentInChildren<T>(bool includeInactive = false)
+        public T GetComponentInChildren<T>()
         {
-            T[] all = GetComponentsInChildren<T>(includeInactive);
+            T[] all = GetComponentsInChildren<T>();
             return all.Length > 0 ? all[0] : default(T);
         }
 
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        public T[] GetComponentsInChildren<T>()
         {
             var list = new List<T>();
-            Collect(transform, list, includeInactive);
+            Collect(transform, list);
             return list.ToArray();
         }
 
-        private static void Collect<T>(Transform t, List<T> list, bool includeInactive)
+        private static void Collect<T>(Transform t, List<T> list)
         {
-            if (!includeInactive && !t.gameObject.activeSelf)
+            if (!t.gameObject.activeSelf)
             {
                 return;
             }
             list.AddRange(t.gameObject.GetComponents<T>());
             foreach (Transform child in t)
             {
-                Collect(child, list, includeInactive);
+                Collect(child, list);
             }
         }
 

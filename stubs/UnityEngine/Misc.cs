@@ -12,7 +12,6 @@ namespace UnityEngine
     public enum LogType
     {
         Error,
-        Assert,
         Warning,
         Log,
         Exception,
@@ -186,7 +185,6 @@ namespace UnityEngine
             public MinMaxCurve startSpeed
             {
                 get { return system.speed; }
-                set { system.speed = value; }
             }
         }
     }
