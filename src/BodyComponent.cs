@@ -241,7 +241,7 @@ public class BodyComponent : TK2DRootObject
     public override void OnExplode()
     {
         // A part with no pieces ignores explosions entirely, so no death notice is posted for it.
-        if (explodeGameObjs.Count > 0)
+        if (explodeGameObjs.Count > 0 && status != BodyCompoonentStatus.Explode)
         {
             if (bodyType == BodyType.Head || bodyType == BodyType.Trunk)
             {
@@ -268,6 +268,7 @@ public class BodyComponent : TK2DRootObject
             // The intact sprite is cleared so only the pieces show; collider and rigidbody stay
             // active.
             gameObject.GetComponent<SpriteRenderer>().sprite = null;
+            Status = BodyCompoonentStatus.Explode;
 
         }
 

@@ -364,14 +364,16 @@ public class HomeSceneView : BaseView
             }
         }
 
-        // In the fourth list, unlocked stages get no best-time handling. Their Time and Clock
-        // children stay as the template left them.
         for (int i = 0; i < Levels_4.Count; i++)
         {
             if (GameData.Instance.characterDataList.Count < 4) break;
             var sceneID = GameData.Instance.characterDataList[3].Stage[i];
             if (int.Parse(sceneID) > 0)
             {
+                int mintime = int.Parse(GameData.Instance.characterDataList[3].MinTime[i]);
+                Levels_4[i].transform.Find("Time").GetComponent<Text>().text = mintime >= 140 ? string.Empty : mintime / 3600 + "°" + mintime % 3600 / 60 + "′" + mintime % 60 + "″";
+                if (mintime >= 140)
+                    Levels_4[i].transform.Find("Clock").gameObject.SetActive(false);
                 Levels_4[i].onClick.AddListener(() =>
                 {
                     CustomGamedata.Instance.dataUnion.currEnterScene = sceneID;

@@ -142,7 +142,7 @@ public class ProjectileDevice : TK2DRootObject
                 if (spritesAnimation != null)
                 {
                     spritesAnimation.Play(true);
-                    attackParticle.SetActive(true);
+                    if (attackParticle != null) attackParticle.SetActive(true);
                 }
                 SpawnArrow();
             }

@@ -18,6 +18,7 @@ public class TriggerController : MonoBehaviour
     public string triggerEvent;
     public List<MyArgs> commands;
     bool isCanTrigger;
+    int pendingTriggers;
     public List<GameObject> targets = new List<GameObject>();
     void Start ()
     {
@@ -54,6 +55,7 @@ public class TriggerController : MonoBehaviour
         else
         {
             triggerTime -= 1;
+            pendingTriggers -= 1;
             if (triggerTime == 0)
             {
                 Destroy(this.gameObject);
@@ -66,12 +68,15 @@ public class TriggerController : MonoBehaviour
         // After firing, triggering stays locked for delaySingleTriggerTime, which throttles the
         // per-step Stay callback.
         if (!isCanTrigger) return;
+        // A positive count also bounds the triggers still waiting for their delayed event.
+        if (triggerTime > 0 && pendingTriggers >= triggerTime) return;
         // An empty touchBody accepts any tag.
         if (touchBody!=null && touchBody!=string.Empty &&collision.tag != touchBody)
         {
             return;
         }
         // Targets are messaged immediately, while the event is posted only after delayTriggerTime.
+        pendingTriggers += 1;
         StartCoroutine(DelayTrigger());
         for (int i=0;i<targets.Count;++i)
         {

@@ -108,6 +108,7 @@ public class Vehicle0 : TK2DRootObject
     {
         if(Character.Instante.CharacterDead)
         {
+            bigWheelJoint.useMotor = false;
             return;
         }
 

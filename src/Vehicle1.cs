@@ -59,6 +59,10 @@ public class Vehicle1 : TK2DRootObject
     public float recoverDump;
 
     bool isJumping;
+    /// <summary>
+    /// Space pressed in a frame, kept until a physics step reads it.
+    /// </summary>
+    bool jumpKeyDown;
     public bool IsJumping { get { return isJumping; }set { isJumping = value; } }
 
     /// <summary>
@@ -164,6 +168,7 @@ public class Vehicle1 : TK2DRootObject
     }
     void Update()
     {
+        if (Input.GetKeyDown(KeyCode.Space)) jumpKeyDown = true;
     }
 
 
@@ -174,6 +179,7 @@ public class Vehicle1 : TK2DRootObject
     {
         if (Character.Instante.DetachVehicle)
         {
+            wheel.useMotor = false;
             return;
         }
         Balance();
@@ -321,8 +327,9 @@ public class Vehicle1 : TK2DRootObject
         }
 
         // IsJumping stops a second coroutine starting while one is running.
-        if (Input.GetKeyDown(KeyCode.Space) || FightSceneView.Instance.special2Down)
+        if (Input.GetKeyDown(KeyCode.Space) || jumpKeyDown || FightSceneView.Instance.special2Down)
         {
+            jumpKeyDown = false;
             if (!IsJumping)
             {
                 StartCoroutine(Jump());

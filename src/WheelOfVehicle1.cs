@@ -4,17 +4,16 @@ public class WheelOfVehicle1 : TK2DRootObject
 {
 
     /// <summary>
-    /// Latch set by the collision callbacks and cleared every Update, so onGround only stays true
-    /// while contact keeps being reported.
+    /// Latch set by the collision callbacks and cleared every physics step, so onGround only stays
+    /// true while contact keeps being reported.
     /// </summary>
     private bool onGroundDetect;
 
-    // Update is called once per frame
-    void Update()
+    void FixedUpdate()
     {
         if (onGroundDetect)
         {
-            // Writes a static shared flag, so with several wheels the last Update in a frame
+            // Writes a static shared flag, so with several wheels the last FixedUpdate in a step
             // decides the value.
             Vehicle1.onGround = true;
             onGroundDetect = false;

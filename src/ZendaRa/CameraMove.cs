@@ -86,7 +86,7 @@ namespace ZendaRa
                 transform.position.x + screenWidthInWorld / 2f - 0.5f);
         }
 
-        void Destroy()
+        void OnDestroy()
         {
             Instance = null;
         }

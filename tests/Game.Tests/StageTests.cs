@@ -368,10 +368,12 @@ public class StageTests : IDisposable
         Keys();
         Assert.False(car.jetObject.isEmitting);
 
+        Keys(KeyCode.UpArrow);
         FixedJoint2D[] seat = frame.GetComponents<FixedJoint2D>().Skip(3).ToArray();
         Part<BodyComponent>("shenti/shenti/shenti").OnDamage(100);
         Assert.All(seat, j => Assert.Equal(0, j.breakForce));
         Engine.Frame();
+        Assert.False(car.bigWheelJoint.useMotor);
         Assert.All(frame.GetComponents<FixedJoint2D>(), j => Assert.Same(car.jet, j.connectedBody));
         Assert.Equal(3, frame.GetComponents<FixedJoint2D>().Length);
     }
@@ -406,10 +408,15 @@ public class StageTests : IDisposable
             Engine.Frame();
             Assert.Equal(onGround, Vehicle1.onGround);
         }
+        Time.timeScale = 0.5f;
+        Engine.Frame();
+        Assert.True(Vehicle1.onGround);
         Engine.Frame();
         Assert.False(Vehicle1.onGround);
 
         Keys(KeyCode.Space);
+        Time.timeScale = 1;
+        Engine.Frame();
         Assert.True(wheeler.IsJumping);
         Assert.False(Of<FixedJoint2D>("Vehicle1/cheshen/lunzi/lunzi/PowerWheel")[0].enabled);
         Keys();
@@ -426,9 +433,11 @@ public class StageTests : IDisposable
         Break("datui1/xiaotui1/xiaotui1/xiaotui1");
         Engine.Frame();
         Assert.Equal(Part<Rigidbody2D>("datui2/xiaotui2/xiaotui2/xiaotui2"), Assert.Single(Of<FixedJoint2D>("Vehicle1/cheshen/cheshen/cheshen")).connectedBody);
+        Keys(KeyCode.UpArrow);
         Break("shenti/dabi2/xiaobi2/xiaobi2/xiaobi2");
         Engine.Frames(2);
         Assert.True(Character.Instante.DetachVehicle);
+        Assert.False(wheeler.wheel.useMotor);
         Assert.Empty(Of<FixedJoint2D>("Vehicle1/cheshen/cheshen/cheshen"));
     }
 

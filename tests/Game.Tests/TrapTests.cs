@@ -121,6 +121,7 @@ public class TrapTests
         tail.enabled = false;
         dev.rope = rope.transform;
         dev.lastRope = tail.transform;
+        Scenes.Add<ContinuityAnimation>(dev.gameObject, "flash");
         Engine.Frame();
         dev.OnPlayAudio(true);
 
@@ -532,6 +533,16 @@ public class TrapTests
         Near(v, Trunk.velocity);
         Stay(pad, s.mainPart, 2);
         Near(v + new Vector2(0, 10), Trunk.velocity);
+        Stay(pad, s.mainPart, 2);
+        Send(pad, "OnTriggerExit2D", s.mainPart, 5);
+        Near(new Vector2(0, 60), V(pad));
+        Stay(pad, s.mainPart, 5);
+        Engine.Frame();
+        Near(new Vector2(0, 120), V(pad));
+        Send(pad, "OnTriggerExit2D", s.mainPart);
+        v = Trunk.velocity;
+        Stay(pad, s.mainPart);
+        Near(v, Trunk.velocity);
 
         var press = Put<PressDevice>("Press", 70);
         press.gameObject.AddComponent<Rigidbody2D>();
@@ -598,6 +609,15 @@ public class TrapTests
         Send(triggers[1], "OnTriggerStay2D", s.mainPart, 6);
         Assert.Equal(6, heard.Count);
         Near(new Vector2(0, 7), V(rock));
+
+        var once = Put<TriggerController>("Once", 0);
+        once.targets.Add(rock.gameObject);
+        once.delaySingleTriggerTime = 0.02f;
+        once.delayTriggerTime = 0.1f;
+        Engine.Frame();
+        Stay(once, s.mainPart, 8);
+        Assert.True(once == null);
+        Near(new Vector2(0, 8), V(rock));
     }
 
     [Fact]

@@ -102,5 +102,14 @@ namespace ZendaRa.Racing
                 }
             }
         }
+
+        private void OnTriggerExit2D(Collider2D collider)
+        {
+            if (collider.gameObject.layer == LayerMask.NameToLayer("vehicle"))
+            {
+                isStay = false;
+                isCanPopUp = false;
+            }
+        }
     }
 }
