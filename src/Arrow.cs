@@ -20,7 +20,7 @@ public class Arrow : TK2DRootObject
 	// Use this for initialization
 	void Start ()
     {
-        rgdBoby2D = GetComponent<Rigidbody2D>();
+        rgdBody2D = GetComponent<Rigidbody2D>();
         isCanTrigger = true;
         collider = GetComponent<Collider2D>();
         // Arrows tied to a rope (isBack) are never destroyed by the timer.
@@ -38,11 +38,11 @@ public class Arrow : TK2DRootObject
 
     private void FixedUpdate()
     {
-        if(rgdBoby2D.bodyType == RigidbodyType2D.Dynamic)
+        if(rgdBody2D.bodyType == RigidbodyType2D.Dynamic)
         {
             // Overrides the velocity every step, so gravity never bends the flight; it stops once
             // the arrow becomes Static.
-            rgdBoby2D.velocity = transform.right * power;
+            rgdBody2D.velocity = transform.right * power;
         }
     }
 
@@ -67,7 +67,7 @@ public class Arrow : TK2DRootObject
             }
 
             //设置方向
-            Vector3 forceVector = rgdBoby2D.velocity.normalized * power;
+            Vector3 forceVector = rgdBody2D.velocity.normalized * power;
             // The z value carries a mode flag for OnForce rather than depth; Bomb passes the
             // ForceMode2D value the same way.
             forceVector.z = 1;
@@ -79,10 +79,10 @@ public class Arrow : TK2DRootObject
                 // Sticks into the target while keeping its world pose; with simulation off it
                 // rides along as a child.
                 transform.SetParent(rootObject.gameObject.transform,true);
-                rgdBoby2D.bodyType = RigidbodyType2D.Static;
+                rgdBody2D.bodyType = RigidbodyType2D.Static;
 
                 //不模拟分离
-                rgdBoby2D.simulated = false;
+                rgdBody2D.simulated = false;
             }
 
             if (collider != null)
@@ -97,16 +97,16 @@ public class Arrow : TK2DRootObject
        
                 if (springJoint2D != null)
                 {
-                    // This local hides the arrow's own rgdBoby2D field; the rope is attached to
+                    // This local hides the arrow's own rgdBody2D field; the rope is attached to
                     // the body that was hit, which may be null.
-                    Rigidbody2D rgdBoby2D = collision.GetComponent<Rigidbody2D>();
-                    if (rgdBoby2D != null)
+                    Rigidbody2D rgdBody2D = collision.GetComponent<Rigidbody2D>();
+                    if (rgdBody2D != null)
                     {
                     }
 
                     //激活绳子
                     device.lastRope.GetComponent<FixedJoint2D>().enabled = true;
-                    device.lastRope.GetComponent<FixedJoint2D>().connectedBody = rgdBoby2D;
+                    device.lastRope.GetComponent<FixedJoint2D>().connectedBody = rgdBody2D;
 
                     device.rope.gameObject.SetActive(true);
                 }

@@ -27,7 +27,7 @@ public class BodyComponent : TK2DRootObject
 
     public BodyType bodyType;
 
-    public Rigidbody2D Rgdbody2D { get { return rgdBoby2D; } }
+    public Rigidbody2D Rgdbody2D { get { return rgdBody2D; } }
 
     public InuredSpriteUnion injuredSpriteUnion;
   
@@ -87,7 +87,7 @@ public class BodyComponent : TK2DRootObject
 
     void GetSelfComponents()
     {
-        rgdBoby2D = this.transform.GetComponent<Rigidbody2D>();
+        rgdBody2D = this.transform.GetComponent<Rigidbody2D>();
         spriteRenderer = this.transform.GetComponent<SpriteRenderer>();
         bodyCollider2D = this.transform.GetComponent<PolygonCollider2D>();
         // A default union keeps the later field reads from failing when none is assigned.
@@ -136,7 +136,7 @@ public class BodyComponent : TK2DRootObject
         }
         // Layer choice follows whether the character has left the vehicle at the time this part
         // starts.
-        if (Character.Instante.DetachVehicle)
+        if (Character.Instance.DetachVehicle)
         {
             ZendaRa.Utility.SetLayerId(transform, LayerMask.NameToLayer("player"));
         }
@@ -155,7 +155,7 @@ public class BodyComponent : TK2DRootObject
         if (bodyType == BodyType.Head)
         {
             // Needle hits kill only through the head.
-            Character.Instante.CharacterDead = true;
+            Character.Instance.CharacterDead = true;
             Character.GameOver();
         }
 
@@ -228,7 +228,7 @@ public class BodyComponent : TK2DRootObject
         var f = (Vector2)force;
         // The z component is not a force axis here; it carries the ForceMode2D as an integer.
         var forceMode = (ForceMode2D)(int)force.z;
-        rgdBoby2D.AddForce(f, forceMode);
+        rgdBody2D.AddForce(f, forceMode);
         if (f.magnitude > maxEndureForce)
         {
             if (bodyType == BodyType.Trunk || bodyType == BodyType.Head)
@@ -249,7 +249,7 @@ public class BodyComponent : TK2DRootObject
                 // already set suppresses it.
                 if (!FightSceneManager.instance.isWin)
                 {
-                    if (!Character.Instante.CharacterDead)
+                    if (!Character.Instance.CharacterDead)
                     {
                         Singleton<XJEventManager>.Instance.PostNotification("PlayerDead", true, new System.EventArgs());
                     }
@@ -261,7 +261,7 @@ public class BodyComponent : TK2DRootObject
                 // Unparenting lets pieces fly freely; they inherit this part's velocity so the
                 // break looks continuous.
                 explodePiece.transform.SetParent(null);
-                explodePiece.GetComponent<Rigidbody2D>().velocity = rgdBoby2D.velocity;
+                explodePiece.GetComponent<Rigidbody2D>().velocity = rgdBody2D.velocity;
                 Debug.Log("Velocity" + gameObject.name);
             }
 
@@ -277,7 +277,7 @@ public class BodyComponent : TK2DRootObject
     public override void OnDamage(float damage)
     {
         // damageEndurance scales incoming damage per part.
-        Character.Instante.Blood -= damage * damageEndurance;
+        Character.Instance.Blood -= damage * damageEndurance;
     }
 
     void OnEnable()
@@ -288,20 +288,20 @@ public class BodyComponent : TK2DRootObject
     {
         var deltaTime = Time.fixedDeltaTime;
         Vector2 otherVelocity = Vector2.zero;
-        if (rgdBoby2D != null)
+        if (rgdBody2D != null)
         {
-            var impactMass = rgdBoby2D.mass;
-            var orginMass = impactMass;
+            var impactMass = rgdBody2D.mass;
+            var originMass = impactMass;
             if (collision.transform.HasComponent<Rigidbody2D>())
             {
                 otherVelocity = collision.transform.GetComponent<Rigidbody2D>().velocity;
                 impactMass = collision.transform.GetComponent<Rigidbody2D>().mass;
             }
-            Vector2 orginVelocity = rgdBoby2D.velocity;
+            Vector2 originVelocity = rgdBody2D.velocity;
             // Momentum difference rather than a true force: other mass 2 at (3,0) against own mass
             // 1 at (-1,0) gives |(6,0) - (-1,0)| = 7. With no Rigidbody2D on the other side,
             // otherVelocity stays zero and impactMass stays own mass, so only own momentum counts.
-            var impactForce = (impactMass * otherVelocity - orginMass * orginVelocity).magnitude;
+            var impactForce = (impactMass * otherVelocity - originMass * originVelocity).magnitude;
             if (impactForce > maxEndureForce)
             {
                 if (bodyType == BodyType.Trunk || bodyType == BodyType.Head)

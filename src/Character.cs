@@ -14,18 +14,18 @@ public class Character : TK2DRootObject
     /// </summary>
     void Awake()
     {
-        // The first Character to wake becomes Instante; later ones leave it pointing at the first,
+        // The first Character to wake becomes Instance; later ones leave it pointing at the first,
         // and BodyJointBreak's death check reads that instance.
-        if (Character.Instante == null)
+        if (Character.Instance == null)
         {
-            Character.Instante = this;
+            Character.Instance = this;
         }
     }
     #region 字段
     /// <summary>
     /// 单例
     /// </summary>
-    public static Character Instante = null;
+    public static Character Instance = null;
     public Transform[] privateTrans;
     public Transform[] targetTrans;
     public Transform CopyTarget;
@@ -262,8 +262,8 @@ public class Character : TK2DRootObject
 
         // These fixed joints, taken from the hip and both thighs, get the break limits set below
         // and are the ones the Z key destroys.
-        FixedJoint2D[] Joints_1 = this.transform.Find("Player/pigu/pigu/pigu").GetComponents<FixedJoint2D>();
-        foreach (FixedJoint2D joint in Joints_1)
+        FixedJoint2D[] hipJoints = this.transform.Find("Player/pigu/pigu/pigu").GetComponents<FixedJoint2D>();
+        foreach (FixedJoint2D joint in hipJoints)
         {
             if(joint.connectedBody.gameObject.name == "jiazi")
             {
@@ -272,8 +272,8 @@ public class Character : TK2DRootObject
             bodyJoint.Add(joint);
         }
 
-        FixedJoint2D[] Joints_2 = this.transform.Find("Player/pigu/datui2/datui2/datui2").GetComponents<FixedJoint2D>();
-        foreach (FixedJoint2D joint in Joints_2)
+        FixedJoint2D[] leftThighJoints = this.transform.Find("Player/pigu/datui2/datui2/datui2").GetComponents<FixedJoint2D>();
+        foreach (FixedJoint2D joint in leftThighJoints)
         {
             if (joint.connectedBody.gameObject.name == "jiazi")
             {
@@ -282,8 +282,8 @@ public class Character : TK2DRootObject
             bodyJoint.Add(joint);
         }
 
-        FixedJoint2D[] Joints_3 = this.transform.Find("Player/pigu/datui1/datui1/datui1").GetComponents<FixedJoint2D>();
-        foreach (FixedJoint2D joint in Joints_3)
+        FixedJoint2D[] rightThighJoints = this.transform.Find("Player/pigu/datui1/datui1/datui1").GetComponents<FixedJoint2D>();
+        foreach (FixedJoint2D joint in rightThighJoints)
         {
             if (joint.connectedBody.gameObject.name == "jiazi")
             {
@@ -332,7 +332,7 @@ public class Character : TK2DRootObject
         }
         // ToDictionary throws on a duplicate or null joint key, so each entry in jointObjectList
         // needs its own joint.
-        jointObjectDictionary = jointObjectList.ToDictionary((dd) => dd.joint, (dd) => dd);
+        jointObjectDictionary = jointObjectList.ToDictionary((jointObject) => jointObject.joint, (jointObject) => jointObject);
     }
     void OnEnable()
     {
@@ -763,8 +763,8 @@ public class Character : TK2DRootObject
             Debugx.LogError("不存在此关节的配置数据" + joint.gameObject.name);
             return;
         }
-        JointObject objcet = jointObjectDictionary[joint];
-        switch (objcet.brokeEventType)
+        JointObject jointObject = jointObjectDictionary[joint];
+        switch (jointObject.brokeEventType)
         {
             case BrokeEventType.ARMBROKE:
                 // With character "0" selected no arm-broken event is posted. This break only
@@ -827,7 +827,7 @@ public class Character : TK2DRootObject
                 // This checks the singleton rather than this instance, and it leaves health
                 // unchanged. PlayerDead is posted only while the fight is not won and the
                 // character is alive.
-                if (FightSceneManager.instance.isWin == false && Character.Instante.CharacterDead == false)
+                if (FightSceneManager.instance.isWin == false && Character.Instance.CharacterDead == false)
                 {
                     Singleton<XJEventManager>.Instance.PostNotification("PlayerDead", null, new EventArgs());
 
@@ -840,18 +840,18 @@ public class Character : TK2DRootObject
         // Side A of the JointObject applies to the part that reported the break. Side B applies to
         // the connected body, which is updated only if it carries a BodyComponent.
         BodyComponent targetBody = joint.connectedBody.GetComponent<BodyComponent>();
-        self.BodyJointBreak(objcet.injuredTypeA, objcet.pointObjectA);
+        self.BodyJointBreak(jointObject.injuredTypeA, jointObject.pointObjectA);
         if (targetBody != null)
         {
-            targetBody.BodyJointBreak(objcet.injuredTypeB, objcet.pointObjectB);
+            targetBody.BodyJointBreak(jointObject.injuredTypeB, jointObject.pointObjectB);
         }
-        if (objcet.brokenRope != null)
+        if (jointObject.brokenRope != null)
         {
             // Unparenting keeps the rope's world position and stops it from following the broken
             // part before it is switched on.
-            objcet.brokenRope.transform.SetParent(null);
+            jointObject.brokenRope.transform.SetParent(null);
 
-            objcet.brokenRope.SetActive(true);
+            jointObject.brokenRope.SetActive(true);
         }
     }
 }

@@ -41,7 +41,7 @@ public class FightSceneView : BaseView
 
     void Update()
     {
-        if (!FightSceneManager.instance.isWin && !Character.Instante.CharacterDead)
+        if (!FightSceneManager.instance.isWin && !Character.Instance.CharacterDead)
         {
             usedTime += Time.deltaTime;
         }

@@ -10,12 +10,12 @@ public class ForceScript : TK2DRootObject
     public bool isInitStop;    
     private void Start()
     {
-        rgdBoby2D = GetComponent<Rigidbody2D>();
+        rgdBody2D = GetComponent<Rigidbody2D>();
         if (isInitStop)
         {
-            // rgdBoby2D must be present, since Start and OnMessage both use it without a null
+            // rgdBody2D must be present, since Start and OnMessage both use it without a null
             // check.
-            rgdBoby2D.bodyType = RigidbodyType2D.Static;
+            rgdBody2D.bodyType = RigidbodyType2D.Static;
         }
     }
 
@@ -24,7 +24,7 @@ public class ForceScript : TK2DRootObject
     }
     public override void OnMessage(TK2DRootObject tK2DRootObject, MyEventParameter args = null)
     {
-        rgdBoby2D.bodyType = RigidbodyType2D.Dynamic;
-        rgdBoby2D.AddForceAtPosition(new Vector2(forceDirection.up.x, forceDirection.up.y) * power, forceDirection.position, ForceMode2D.Impulse);
+        rgdBody2D.bodyType = RigidbodyType2D.Dynamic;
+        rgdBody2D.AddForceAtPosition(new Vector2(forceDirection.up.x, forceDirection.up.y) * power, forceDirection.position, ForceMode2D.Impulse);
     }
 }

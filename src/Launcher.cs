@@ -13,15 +13,15 @@ public class Launcher : MonoBehaviour
         ZendaRaFramework.Create(FRAMEWORK_PATH).loadEvent += OnLoad;
     }
 
-    private void OnLoad(LoadEvenetType loadEvenetType)
+    private void OnLoad(LoadEvenetType loadEventType)
     {
-        if (loadEvenetType == LoadEvenetType.SUCCESS)
+        if (loadEventType == LoadEvenetType.SUCCESS)
         {
             SMSceneManager.Instance.LoadScreen("MainScene");
         }
         else
         {
-            Debugx.LogError("框架加载失败: " + loadEvenetType);
+            Debugx.LogError("框架加载失败: " + loadEventType);
         }
     }
 }

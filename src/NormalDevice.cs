@@ -39,7 +39,7 @@ public class NormalDevice : TK2DRootObject {
     private void Start()
     {
         isCanTrigger = true;
-        rgdBoby2D = GetComponent<Rigidbody2D>();
+        rgdBody2D = GetComponent<Rigidbody2D>();
         switch(actorType)
         {
             case ActorType.Move:
@@ -65,7 +65,7 @@ public class NormalDevice : TK2DRootObject {
                     case ActorType.Move:
                         // A move run has no finish check; it stays Running and idles at the
                         // target.
-                        rgdBoby2D.position = Vector3.MoveTowards(rgdBoby2D.position, targetMovePos.position, sendSpeed * Time.fixedDeltaTime);
+                        rgdBody2D.position = Vector3.MoveTowards(rgdBody2D.position, targetMovePos.position, sendSpeed * Time.fixedDeltaTime);
                         break;
                     case ActorType.Rotate:
                         // The target rotation is the start rotation plus the turn from orgDir to
@@ -91,7 +91,7 @@ public class NormalDevice : TK2DRootObject {
                 {
                     case ActorType.Move:
                         // A return move never goes back to WaitStart.
-                        rgdBoby2D.position = Vector3.MoveTowards(rgdBoby2D.position, orgPos.position, backSpeed * Time.fixedDeltaTime);
+                        rgdBody2D.position = Vector3.MoveTowards(rgdBody2D.position, orgPos.position, backSpeed * Time.fixedDeltaTime);
                         break;
                     case ActorType.Rotate:
                         transform.rotation = Quaternion.RotateTowards(transform.rotation, orgRotation, Time.fixedDeltaTime * backAngleSpeed);

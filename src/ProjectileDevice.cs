@@ -28,7 +28,7 @@ public class ProjectileDevice : TK2DRootObject
 
     void Start()
     {
-        rgdBoby2D = GetComponent<Rigidbody2D>();
+        rgdBody2D = GetComponent<Rigidbody2D>();
 
         spritesAnimation = GetComponentInChildren<ContinuityAnimation>();
         if (spritesAnimation != null)

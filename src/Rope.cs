@@ -88,8 +88,8 @@ public class Rope : MonoBehaviour
             Destroy(hingeJoint2Ds[5], 3);
         }
         // The last child is snapped onto the body its own FixedJoint2D holds.
-        Transform endtTrans = transform.GetChild(transform.childCount - 1);
-        endtTrans.position = endtTrans.GetComponent<FixedJoint2D>().connectedBody.transform.position;
+        Transform endTrans = transform.GetChild(transform.childCount - 1);
+        endTrans.position = endTrans.GetComponent<FixedJoint2D>().connectedBody.transform.position;
     }
     void Start()
     {

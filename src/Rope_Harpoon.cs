@@ -31,24 +31,24 @@ public class Rope_Harpoon : MonoBehaviour
             Transform secondToLast = middle;
             for (var i = 0; i < ropePosNum; ++i)
             {
-                GameObject tmpGoj = Instantiate<GameObject>(middle.gameObject);
-                tmpGoj.transform.SetParent(this.transform);
+                GameObject link = Instantiate<GameObject>(middle.gameObject);
+                link.transform.SetParent(this.transform);
             }
             // New links are appended after the tail, so the tail is moved back to the end to keep
             // the child order head, links, tail.
             springLast.SetAsLastSibling();
         }
         #region 设置绳索
-        int tmpi = 0;
+        int lengthIndex = 0;
         sprs = GetComponentsInChildren<SpriteRenderer>();
         springJoint2Ds = GetComponentsInChildren<SpringJoint2D>();
         fixedJoint2Ds = GetComponentsInChildren<FixedJoint2D>();
         hingeJoint2Ds = GetComponentsInChildren<HingeJoint2D>();
-        foreach (Transform ctm in transform)
+        foreach (Transform child in transform)
         {
             // Every child is placed ropeSpacing lower than the previous one; with spacing 0.5 the
             // fourth child sits at y = -1.5.
-            ctm.localPosition = new Vector3(0, -ropeSpacing * tmpi++, 0);
+            child.localPosition = new Vector3(0, -ropeSpacing * lengthIndex++, 0);
         }
 
         foreach (SpriteRenderer s in sprs)

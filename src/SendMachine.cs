@@ -26,7 +26,7 @@ public class SendMachine : TK2DRootObject
     /// </summary>
     void Start ()
     {
-        rgdBoby2D = GetComponent<Rigidbody2D> ();
+        rgdBody2D = GetComponent<Rigidbody2D> ();
         orgRotation = transform.rotation;
         orgDir = (orgDirPos.position - orgPos.position).normalized;
         targetDir = (targetDirPos.position - orgPos.position).normalized;

@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class TK2DRootObject : MonoBehaviour
 {
-    protected Rigidbody2D rgdBoby2D;
+    protected Rigidbody2D rgdBody2D;
     public float damage;
     /// <summary>
     /// The layer mask a blast reaches, set by SetLayer.
@@ -23,9 +23,9 @@ public class TK2DRootObject : MonoBehaviour
     /// </summary>
     public virtual void OnForce(Vector3 force)
     {
-        if (rgdBoby2D != null)
+        if (rgdBody2D != null)
         {
-            rgdBoby2D.AddForce(force, (ForceMode2D)(int)force.z);
+            rgdBody2D.AddForce(force, (ForceMode2D)(int)force.z);
         }
     }
 

@@ -35,7 +35,7 @@ public class ToggleController : MonoBehaviour
     {
         // Only "mainPart" colliders act; the event is not posted once the character is dead.
         if (collision.tag != "mainPart") return;
-        if (triggerEvent != null && triggerEvent != string.Empty && !Character.Instante.CharacterDead)
+        if (triggerEvent != null && triggerEvent != string.Empty && !Character.Instance.CharacterDead)
         {           
             Singleton<XJEventManager>.Instance.PostNotification (triggerEvent, this, new MyEventParameter(commands));
         }

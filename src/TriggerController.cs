@@ -39,7 +39,7 @@ public class TriggerController : MonoBehaviour
     {
         yield return new WaitForSeconds (delayTriggerTime);
         // The event is skipped if the character is dead or the fight is already won.
-        if (triggerEvent != null && triggerEvent != string.Empty && !Character.Instante.CharacterDead
+        if (triggerEvent != null && triggerEvent != string.Empty && !Character.Instance.CharacterDead
             && !FightSceneManager.instance.isWin)
         {
             ZendaRa.Singleton<ZendaRa.XJEventManager>.Instance.PostNotification(triggerEvent, this, new MyEventParameter(commands));

@@ -14,9 +14,9 @@ public class Vehicle0 : TK2DRootObject
     public Rigidbody2D jet;
     public ParticleSystem jetObject;
     public Transform butt;
-    FixedJoint2D buttomFixed;
-    FixedJoint2D buttomFixed2;
-    FixedJoint2D buttomFixed3;
+    FixedJoint2D bottomFixed;
+    FixedJoint2D bottomFixed2;
+    FixedJoint2D bottomFixed3;
 
     /// <summary>
     /// 轮子的力矩
@@ -65,9 +65,9 @@ public class Vehicle0 : TK2DRootObject
         FixedJoint2D[] joints = transform.Find("Vehicle0/bone/jiazi/jiazi/jiazi").GetComponents<FixedJoint2D>();
         // The indices assume at least six FixedJoint2D components on this object in inspector
         // order; only the fourth to sixth are the seat holds released on exit.
-        buttomFixed = joints[3];
-        buttomFixed2 = joints[4];
-        buttomFixed3 = joints[5];
+        bottomFixed = joints[3];
+        bottomFixed2 = joints[4];
+        bottomFixed3 = joints[5];
 
         bigWheelMotor = bigWheelJoint.motor;
         // JointMotor2D is a struct, so this copy must be assigned back to the joint before any
@@ -106,7 +106,7 @@ public class Vehicle0 : TK2DRootObject
     }
     void Update()
     {
-        if(Character.Instante.CharacterDead)
+        if(Character.Instance.CharacterDead)
         {
             bigWheelJoint.useMotor = false;
             return;
@@ -114,7 +114,7 @@ public class Vehicle0 : TK2DRootObject
 
         if (Input.GetKey(KeyCode.UpArrow)|| FightSceneView.Instance.moveForward)
         {
-            if(Character.Instante.CharacterDead)
+            if(Character.Instance.CharacterDead)
             {
                 bigWheelJoint.useMotor = false;
                 return;
@@ -126,7 +126,7 @@ public class Vehicle0 : TK2DRootObject
 
         else if (Input.GetKey(KeyCode.DownArrow) || FightSceneView.Instance.moveBack)
         {
-            if(Character.Instante.CharacterDead)
+            if(Character.Instance.CharacterDead)
             {
                 bigWheelJoint.useMotor = false;
                 return;
@@ -142,7 +142,7 @@ public class Vehicle0 : TK2DRootObject
 
         if (Input.GetKey(KeyCode.LeftArrow) || FightSceneView.Instance.turnLeft)
         {
-            if(Character.Instante.CharacterDead)
+            if(Character.Instance.CharacterDead)
             {
                 return;
             }
@@ -150,7 +150,7 @@ public class Vehicle0 : TK2DRootObject
         }
         else if (Input.GetKey(KeyCode.RightArrow) || FightSceneView.Instance.turnRight)
         {
-            if(Character.Instante.CharacterDead)
+            if(Character.Instance.CharacterDead)
             {
                 return;
             }
@@ -159,7 +159,7 @@ public class Vehicle0 : TK2DRootObject
 
         if (Input.GetKey(KeyCode.Space) || FightSceneView.Instance.special1Down)
         {
-            if(Character.Instante.CharacterDead)
+            if(Character.Instance.CharacterDead)
             {
                 return;
             }
@@ -205,19 +205,19 @@ public class Vehicle0 : TK2DRootObject
     /// </summary>
     public void OutOfVehicle(object sender, System.EventArgs args)
     {
-        if (buttomFixed != null)
+        if (bottomFixed != null)
         {
-            buttomFixed.breakForce = 0;
+            bottomFixed.breakForce = 0;
         }
 
-        if (buttomFixed2 != null)
+        if (bottomFixed2 != null)
         {
-            buttomFixed2.breakForce = 0;
+            bottomFixed2.breakForce = 0;
         }
 
-        if (buttomFixed3 != null)
+        if (bottomFixed3 != null)
         {
-            buttomFixed3.breakForce = 0;
+            bottomFixed3.breakForce = 0;
         }
     }
 

@@ -95,7 +95,7 @@ public class Vehicle1 : TK2DRootObject
         FixedJoint2D[] bodyJoints = transform.Find("Vehicle1/cheshen/cheshen/cheshen").GetComponents<FixedJoint2D>();
         FixedJoint2D[] armJoints = transform.Find("Vehicle1/cheshen/chegan/shoubi/shoubi/shoubi").GetComponents<FixedJoint2D>();
         SpringJoint2D[] bodySpringJoint = transform.Find("Vehicle1/cheshen/chegan/chegan/chegan").GetComponents<SpringJoint2D>();
-        Transform testCenter = bodyOfVehicle.transform.Find("center");
+        Transform center = bodyOfVehicle.transform.Find("center");
         // These indices depend on the component order in the prefab: feet on the body, right hand
         // then left on the arm, body then hip spring on the pole.
         leftFootJoint = bodyJoints[0];
@@ -109,10 +109,10 @@ public class Vehicle1 : TK2DRootObject
         footJoint.Add(rightFootJoint);
         footJoint.Add(leftFootJoint);
         // The "center" marker only supplies the centre of mass and is destroyed right after.
-        bodyOfVehicle.centerOfMass = new Vector2(testCenter.localPosition.x, testCenter.localPosition.y);
+        bodyOfVehicle.centerOfMass = new Vector2(center.localPosition.x, center.localPosition.y);
         transcenter = bodyOfVehicle.transform.Find("TransCenter");
 
-        Destroy(testCenter.gameObject);
+        Destroy(center.gameObject);
         // The first three springs on the power wheel are turned off while jumping and back on to
         // pull the wheel home.
         recycleSprings.Add(wheelSprings[0]);
@@ -177,7 +177,7 @@ public class Vehicle1 : TK2DRootObject
     /// </summary>
     private void FixedUpdate()
     {
-        if (Character.Instante.DetachVehicle)
+        if (Character.Instance.DetachVehicle)
         {
             wheel.useMotor = false;
             return;
@@ -261,7 +261,7 @@ public class Vehicle1 : TK2DRootObject
         // the last hand is removed, not when the list was already empty.
         if (handJoint.RemoveAll(fj => fj == null) > 0 && handJoint.Count == 0)
         {
-            Character.Instante.DetachVehicle = true;
+            Character.Instance.DetachVehicle = true;
         }
         // Maps the angle into roughly -180..180 so tilt either way compares against the limits,
         // e.g. 350 becomes -10.

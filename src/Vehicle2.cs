@@ -11,7 +11,7 @@ public class Vehicle2 : TK2DRootObject
     /// <summary>
     /// 后车轮刚体
     /// </summary>
-    private Rigidbody2D backWheelRigidboby;
+    private Rigidbody2D backWheelRigidbody;
     /// <summary>
     /// 前车轮刚体
     /// </summary>
@@ -112,7 +112,7 @@ public class Vehicle2 : TK2DRootObject
         bodyFrontRigidbody = transform.Find("Vehicle/Body_Front").GetComponent<Rigidbody2D>();
         bodyBackRigidbody = transform.Find("Vehicle/Body_Middle").GetComponent<Rigidbody2D>();
 
-        backWheelRigidboby = transform.Find("Vehicle/BackWheel").GetComponent<Rigidbody2D>();
+        backWheelRigidbody = transform.Find("Vehicle/BackWheel").GetComponent<Rigidbody2D>();
         frontWheelRigidbody = transform.Find("Vehicle/FrontWheel").GetComponent<Rigidbody2D>();
         
         //手关节
@@ -126,7 +126,7 @@ public class Vehicle2 : TK2DRootObject
         gearRigidbody = transform.Find("Vehicle/Gear").GetComponent<Rigidbody2D>();
 
         frontWheelJoint = frontWheelRigidbody.transform.GetComponent<HingeJoint2D>();
-        backWheelJoint = backWheelRigidboby.transform.GetComponent<HingeJoint2D>();
+        backWheelJoint = backWheelRigidbody.transform.GetComponent<HingeJoint2D>();
         gearJoint = gearRigidbody.transform.GetComponent<HingeJoint2D>();
 
         // JointMotor2D is a struct, so these are copies; each change must be written back through
@@ -141,7 +141,7 @@ public class Vehicle2 : TK2DRootObject
         backWheelJointMotor.maxMotorTorque = maxTorque;
 
         frontWheelRigidbody.angularDrag = wheelDamping;
-        backWheelRigidboby.angularDrag = wheelDamping;
+        backWheelRigidbody.angularDrag = wheelDamping;
 
         //手脚赋值
         leftHandJoint = handsJoints[0];
@@ -173,7 +173,7 @@ public class Vehicle2 : TK2DRootObject
 
         // Once the rider has detached, no input is read and the motor, tilt and brake states stay
         // as they were last set.
-        if (!Character.Instante.DetachVehicle)
+        if (!Character.Instance.DetachVehicle)
         {
             if (Input.GetKey(KeyCode.UpArrow) || FightSceneView.Instance.moveForward)
             {

@@ -10,7 +10,7 @@ public class VehicleComponent : TK2DRootObject
     void Start()
     {
         // Fills the inherited rigidbody field that base force handling is expected to use.
-        rgdBoby2D = GetComponent<Rigidbody2D>();
+        rgdBody2D = GetComponent<Rigidbody2D>();
     }
 
     public override void OnForce(Vector3 force)

@@ -32,7 +32,7 @@ namespace ZendaRa
         }
         private float cameraPositionZ;
         private float orthSize; // 摄像机正交大小
-        private float orthFractor; // 参与摄像机缩放的系数
+        private float orthFactor; // 参与摄像机缩放的系数
         // 摄像机震动
         private Vector3 shakeStartPosition;  //震动开始位置　
         private float shakeTime;  //震动时间
@@ -78,7 +78,7 @@ namespace ZendaRa
             mainCamera.orthographicSize = 3.9f;
             cameraPositionZ = transform.localPosition.z;
             transform.localPosition = new Vector3(transform.localPosition.x, transform.localPosition.y, cameraPositionZ);
-            orthFractor = ((float)Screen.height / (float)Screen.width) * 0.5f;
+            orthFactor = ((float)Screen.height / (float)Screen.width) * 0.5f;
             screenHeightInWorld = 2.0f * mainCamera.orthographicSize;
             screenWidthInWorld = screenHeightInWorld * mainCamera.aspect;
             goldDividingLine = 1.5f;
@@ -103,7 +103,7 @@ namespace ZendaRa
             cameraShakeConfig = smallCameraShakeConfig;
             StartCoroutine(SetCameraShake());
         }
-        public void setCameraBigShake()
+        public void SetCameraBigShake()
         {
             cameraShakeConfig = bigCameraShakeConfig;
             StartCoroutine(SetCameraShake());

@@ -40,7 +40,7 @@ namespace ZendaRa
         #endregion
 
 
-        #region AWake
+        #region Awake
 
         private void Awake()
         {

@@ -429,14 +429,14 @@ public class StageTests : IDisposable
         Engine.Frame();
         FixedJoint2D hand = Assert.Single(Of<FixedJoint2D>("Vehicle1/cheshen/chegan/shoubi/shoubi/shoubi"));
         Assert.Equal(Part<Rigidbody2D>("shenti/dabi2/xiaobi2/xiaobi2/xiaobi2"), hand.connectedBody);
-        Assert.False(Character.Instante.DetachVehicle);
+        Assert.False(Character.Instance.DetachVehicle);
         Break("datui1/xiaotui1/xiaotui1/xiaotui1");
         Engine.Frame();
         Assert.Equal(Part<Rigidbody2D>("datui2/xiaotui2/xiaotui2/xiaotui2"), Assert.Single(Of<FixedJoint2D>("Vehicle1/cheshen/cheshen/cheshen")).connectedBody);
         Keys(KeyCode.UpArrow);
         Break("shenti/dabi2/xiaobi2/xiaobi2/xiaobi2");
         Engine.Frames(2);
-        Assert.True(Character.Instante.DetachVehicle);
+        Assert.True(Character.Instance.DetachVehicle);
         Assert.False(wheeler.wheel.useMotor);
         Assert.Empty(Of<FixedJoint2D>("Vehicle1/cheshen/cheshen/cheshen"));
     }

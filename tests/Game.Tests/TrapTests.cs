@@ -139,7 +139,7 @@ public class TrapTests
         shot.SendMessage("OnTriggerEnter2D", s.mainPart);
         shot.SendMessage("OnTriggerEnter2D", s.mainPart);
         Near(before + new Vector2(0, -10), Trunk.velocity);
-        Assert.Equal(90, Character.Instante.Blood);
+        Assert.Equal(90, Character.Instance.Blood);
         Assert.Same(Trunk.transform, shot.transform.parent);
         Assert.Equal(RigidbodyType2D.Static, shot.GetComponent<Rigidbody2D>().bodyType);
         Assert.False(shot.GetComponent<Collider2D>().enabled);
@@ -171,17 +171,17 @@ public class TrapTests
         GameObject clone = GameObject.Find("pin(Clone)");
         Assert.Same(Trunk, clone.GetComponent<HingeJoint2D>().connectedBody);
         Near(Trunk.transform.position, clone.transform.position);
-        Assert.Equal(70, Character.Instante.Blood);
+        Assert.Equal(70, Character.Instance.Blood);
         Assert.Equal(1, Tones("TouchNeedle"));
         needle.SendMessage("OnTriggerEnter2D", s.mainPart);
-        Assert.Equal(70, Character.Instante.Blood);
+        Assert.Equal(70, Character.Instance.Blood);
 
         HingeJoint2D joint = clone.GetComponent<HingeJoint2D>();
         Send(needle, "OnTriggerExit2D", s.mainPart);
         Assert.Null(joint.connectedBody);
         Assert.True(clone == null && GameObject.Find("pin(Clone)") == null);
         needle.SendMessage("OnTriggerEnter2D", s.rider.transform.Find("Player/pigu/shenti/tou/tou/tou").GetComponent<Collider2D>());
-        Assert.True(Character.Instante.CharacterDead);
+        Assert.True(Character.Instance.CharacterDead);
     }
 
     [Fact]
@@ -478,7 +478,7 @@ public class TrapTests
         Assert.Equal(450, lift.transform.position.x);
 
         hazard.SendMessage("OnCollisionEnter2D", new Collision2D(s.mainPart.gameObject));
-        Assert.Equal(95, Character.Instante.Blood);
+        Assert.Equal(95, Character.Instance.Blood);
         lift.SendMessage("OnTriggerEnter2D", s.mainPart);
         Engine.Frames(4);
         Assert.Equal(450, lift.transform.position.x);

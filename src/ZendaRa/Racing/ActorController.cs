@@ -67,7 +67,7 @@ namespace ZendaRa.Racing
         //目标点
         public Transform endPos;
 
-        protected Rigidbody2D rgdBoby2D;
+        protected Rigidbody2D rgdBody2D;
 
         private bool isStart;
 
@@ -93,10 +93,10 @@ namespace ZendaRa.Racing
         /// </summary>
         void Start()
         {
-            // OnStart must run first because it fetches rgdBoby2D; an override that skips the base
+            // OnStart must run first because it fetches rgdBody2D; an override that skips the base
             // call leaves it null here.
             OnStart();
-            rgdBoby2D.centerOfMass = Vector2.zero;
+            rgdBody2D.centerOfMass = Vector2.zero;
             StartCoroutine(StartRun(initDelayTime));
         }
 
@@ -139,11 +139,11 @@ namespace ZendaRa.Racing
                 return;
             }
 
-            if (rgdBoby2D.bodyType == RigidbodyType2D.Dynamic)
+            if (rgdBody2D.bodyType == RigidbodyType2D.Dynamic)
             {
                 // Rotation is applied before the angle advances, so the body lags the computed
                 // angle by one step.
-                rgdBoby2D.MoveRotation(currAngle);//根据角度转向
+                rgdBody2D.MoveRotation(currAngle);//根据角度转向
                 currAngle += Time.fixedDeltaTime * rotateAngleSpeed;//角度发生变化
 
                 // Wraps to 0 or 360 instead of subtracting 360, so any overshoot past the boundary
@@ -182,7 +182,7 @@ namespace ZendaRa.Racing
         /// </summary>
         protected virtual void OnStart()
         {
-            rgdBoby2D = GetComponent<Rigidbody2D>();
+            rgdBody2D = GetComponent<Rigidbody2D>();
             //初始位置
             startPos = transform.position;
             //混动朝向
@@ -197,11 +197,11 @@ namespace ZendaRa.Racing
                 return;
             }
 
-            if (rgdBoby2D.bodyType == RigidbodyType2D.Dynamic)
+            if (rgdBody2D.bodyType == RigidbodyType2D.Dynamic)
             {
                 // Holds the body still while waiting, and the delay counts only while the body is
                 // Dynamic.
-                rgdBoby2D.velocity = Vector2.zero;
+                rgdBody2D.velocity = Vector2.zero;
 
                 startDelayTimer += Time.fixedDeltaTime;
                 if (startDelayTimer >= startDelayTime)
@@ -228,7 +228,7 @@ namespace ZendaRa.Racing
             moveDir = (pos - startPos).normalized;
 
             // Moves toward the live endPos each step, so a moving target is still followed.
-            rgdBoby2D.velocity = sendMoveSpeed * (pos - transform.position).normalized;
+            rgdBody2D.velocity = sendMoveSpeed * (pos - transform.position).normalized;
 
             // Snaps when within one step of travel: at speed 10 and 0.02 s steps, that is 0.2
             // units, which avoids overshooting back and forth.
@@ -236,7 +236,7 @@ namespace ZendaRa.Racing
             {
                 actorState = ActorState.Finish;
                 transform.position = pos;
-                rgdBoby2D.velocity = Vector2.zero;
+                rgdBody2D.velocity = Vector2.zero;
 
                 //送到目的地
                 OnEnd();
@@ -245,7 +245,7 @@ namespace ZendaRa.Racing
 
         protected virtual void OnFinish()
         {
-            rgdBoby2D.velocity = Vector2.zero;
+            rgdBody2D.velocity = Vector2.zero;
 
             // Dwells at the target for backDelayTime; the sound timer is reset on every step of
             // the wait.
@@ -276,15 +276,15 @@ namespace ZendaRa.Racing
 
             moveDir = -(pos - startPos).normalized;
 
-            rgdBoby2D.velocity = backMoveSpeed * (startPos - transform.position).normalized;
+            rgdBody2D.velocity = backMoveSpeed * (startPos - transform.position).normalized;
 
             if ((transform.position - startPos).magnitude <= 1 * Time.fixedDeltaTime * backMoveSpeed)
             {
                 actorState = ActorState.WaitStart;
                 // Snaps through the rigidbody position, while the outward trip sets
                 // transform.position.
-                rgdBoby2D.position = startPos;
-                rgdBoby2D.velocity = Vector2.zero;
+                rgdBody2D.position = startPos;
+                rgdBody2D.velocity = Vector2.zero;
 
                 //回到初始位置
                 OnResume();

@@ -66,12 +66,12 @@ namespace ZendaRa.Racing
         // Use this for initialization
         void Start()
         {
-            rgdBoby2D = GetComponent<Rigidbody2D>();
+            rgdBody2D = GetComponent<Rigidbody2D>();
 
-            if (rgdBoby2D != null)
+            if (rgdBody2D != null)
             {
                 // Starts Static so the bomb stays in place until OnMessage launches it.
-                rgdBoby2D.bodyType = RigidbodyType2D.Static;
+                rgdBody2D.bodyType = RigidbodyType2D.Static;
             }
 
             SetLayer();
@@ -96,11 +96,11 @@ namespace ZendaRa.Racing
 
         public override void OnMessage(TK2DRootObject tK2DRootObject, MyEventParameter args = null)
         {
-            if (rgdBoby2D != null)
+            if (rgdBody2D != null)
             {
                 // A null sender still launches the bomb but leaves targetPos and preY as they
                 // were.
-                rgdBoby2D.bodyType = RigidbodyType2D.Dynamic;
+                rgdBody2D.bodyType = RigidbodyType2D.Dynamic;
                 isLineStart = true;
 
                 if (tK2DRootObject != null)
@@ -133,7 +133,7 @@ namespace ZendaRa.Racing
             {
                 // Climbs along its facing, speeding up by lineA and clamped to [0,
                 // startMaxLineSpeed], until the summed rise reaches maxLineHeight.
-                rgdBoby2D.velocity = transform.right * currStartLineSpeed;
+                rgdBody2D.velocity = transform.right * currStartLineSpeed;
                 currStartLineSpeed += lineA * Time.fixedDeltaTime;
                 currStartLineSpeed = Mathf.Clamp(currStartLineSpeed,0,startMaxLineSpeed);
 
@@ -151,14 +151,14 @@ namespace ZendaRa.Racing
             {
                 // The homing velocity is set once toward the stored targetPos; after that the bomb
                 // flies freely.
-                rgdBoby2D.velocity = CalculateHelper.GetSpeed(transform.position, targetPos, runSpeed);
+                rgdBody2D.velocity = CalculateHelper.GetSpeed(transform.position, targetPos, runSpeed);
                 isStart = false;
             }
 
             //调整方向
-            if (rgdBoby2D.velocity != Vector2.zero)
+            if (rgdBody2D.velocity != Vector2.zero)
             {
-                rgdBoby2D.rotation = Quaternion.FromToRotation(Vector3.right, rgdBoby2D.velocity).eulerAngles.z;
+                rgdBody2D.rotation = Quaternion.FromToRotation(Vector3.right, rgdBody2D.velocity).eulerAngles.z;
             }
         }
 

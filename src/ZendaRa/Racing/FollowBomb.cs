@@ -29,9 +29,9 @@ namespace ZendaRa.Racing
         private void Start()
         {           
             // The body starts static so the bomb stays put until OnMessage switches it to dynamic.
-            rgdBoby2D = GetComponent<Rigidbody2D>();
-            if(rgdBoby2D !=null)
-                rgdBoby2D.bodyType =  RigidbodyType2D.Static;
+            rgdBody2D = GetComponent<Rigidbody2D>();
+            if(rgdBody2D !=null)
+                rgdBody2D.bodyType =  RigidbodyType2D.Static;
             SetLayer();
         }
 
@@ -52,8 +52,8 @@ namespace ZendaRa.Racing
         }
         public override void OnMessage(TK2DRootObject tK2DRootObject, MyEventParameter args = null)
         {
-            if (rgdBoby2D != null)
-                rgdBoby2D.bodyType = RigidbodyType2D.Dynamic;
+            if (rgdBody2D != null)
+                rgdBody2D.bodyType = RigidbodyType2D.Dynamic;
         }
 
         public void Explode(Collider2D collider)

@@ -20,7 +20,7 @@ namespace ZendaRa.Racing
         private float showTime;
         private void Start()
         {
-            rgdBoby2D = GetComponent<Rigidbody2D>();
+            rgdBody2D = GetComponent<Rigidbody2D>();
         }
         /// <summary>
         /// DelayPopup passes null to Popup, which reads collider.gameObject and so fails if this
@@ -64,7 +64,7 @@ namespace ZendaRa.Racing
                 {
                     // The pad's own impulse is a fixed 60 along its up; power affects only the
                     // vehicle push.
-                    rgdBoby2D.AddForce(transform.up * 60, ForceMode2D.Impulse);
+                    rgdBody2D.AddForce(transform.up * 60, ForceMode2D.Impulse);
                     isCanPopUp = true;
                     isStay = false;
                 }

@@ -25,7 +25,7 @@ namespace ZendaRa.Racing
         private float showTime;
         private void Start()
         {
-            rgdBoby2D = GetComponent<Rigidbody2D>();
+            rgdBody2D = GetComponent<Rigidbody2D>();
         }
         /// <summary>
         /// DelayPopup passes null to Popup, which reads collider.gameObject and so fails if this
@@ -75,7 +75,7 @@ namespace ZendaRa.Racing
                     sendLastTimer  += Time.fixedDeltaTime;
                     // This is a steady force each step, not an impulse, so the rise depends on the
                     // body's mass.
-                    rgdBoby2D.AddForce(transform.up * sendPower); 
+                    rgdBody2D.AddForce(transform.up * sendPower); 
                 }
                 else
                 {
@@ -86,7 +86,7 @@ namespace ZendaRa.Racing
             else if (state == 2)
             {
                 // State 2 has no timeout; only a trigger with an object named start leaves it.
-                rgdBoby2D.AddForce(-transform.up * backPower); 
+                rgdBody2D.AddForce(-transform.up * backPower); 
             }
         }
 

@@ -16,11 +16,11 @@ namespace ZendaRa.Racing
         public float explodeDelayTime;
 
         private void Start () {
-            rgdBoby2D = GetComponent<Rigidbody2D> ();
-            if (rgdBoby2D != null)
+            rgdBody2D = GetComponent<Rigidbody2D> ();
+            if (rgdBody2D != null)
             {
                 // The bomb is held Static so it stays in place until it explodes.
-                rgdBoby2D.bodyType = RigidbodyType2D.Static;
+                rgdBody2D.bodyType = RigidbodyType2D.Static;
             }
             SetLayer ();
         }
