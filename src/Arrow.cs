@@ -70,7 +70,7 @@ public class Arrow : TK2DRootObject
             Vector3 forceVector = rgdBody2D.velocity.normalized * power;
             // The z value carries a mode flag for OnForce rather than depth; Bomb passes the
             // ForceMode2D value the same way.
-            forceVector.z = 1;
+            forceVector.z = (int)ForceMode2D.Impulse;
             rootObject.OnForce(forceVector);
             rootObject.OnDamage(damage);
 

@@ -30,13 +30,13 @@ public class Needle : TK2DRootObject
 				ZendaRa.AudioManager.Instance.PlayTone(attackTouchAudio);
             if (itemDic.ContainsKey(collision.transform))
                 return;
-            GameObject o = Instantiate(needle.gameObject) as GameObject;
+            GameObject o = Instantiate(needle.gameObject);
             Joint2D hj = o.GetComponent<Joint2D>();
             if (hj != null)
             {
                 hj.connectedBody = rgd;
                 o.transform.position = collision.transform.position;
-                o.gameObject.SetActive(true);
+                o.SetActive(true);
 				// Damage is dealt only once per body while it is inside; a repeat entry does not
 				// deal it twice.
 				if(!itemDic.ContainsKey(collision.transform))

@@ -28,7 +28,6 @@ public class Rope_Harpoon : MonoBehaviour
 
         if (middle != null)
         {
-            Transform secondToLast = middle;
             for (var i = 0; i < ropePosNum; ++i)
             {
                 GameObject link = Instantiate<GameObject>(middle.gameObject);

@@ -136,7 +136,7 @@ namespace ZendaRa
             }
             else
             {
-                notificationSwitch = (PlayerPrefs.GetInt("notification") == 0) ? false : true;
+                notificationSwitch = PlayerPrefs.GetInt("notification") != 0;
             }
         }
 
@@ -153,7 +153,7 @@ namespace ZendaRa
         }
         public bool WWWTimeIsDown()
         {
-            if ((wwwTime) != null)
+            if (wwwTime != null)
             {
                 return wwwTime.isDone;
             }
@@ -230,13 +230,13 @@ namespace ZendaRa
                 timeManager.TimeStamp = System.Convert.ToInt32((DateTime.Now - TimeManager.TimeZeroPoint).TotalSeconds);
             }
 
-            AudioManager ad = gameObject.AddComponent<AudioManager>();
+            gameObject.AddComponent<AudioManager>();
 
-            ClaimTimerHelper cth = gameObject.AddComponent<ClaimTimerHelper>();
+            gameObject.AddComponent<ClaimTimerHelper>();
 
-            PluginManager pm = gameObject.AddComponent<PluginManager>();
+            gameObject.AddComponent<PluginManager>();
 
-            SMSceneManager sm = gameObject.AddComponent<SMSceneManager>();
+            gameObject.AddComponent<SMSceneManager>();
 
             gameObject.AddComponent<XJIAPManager>();
 

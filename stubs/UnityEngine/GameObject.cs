@@ -35,11 +35,6 @@ namespace UnityEngine
             components.Add(ownTransform);
         }
 
-        public GameObject gameObject
-        {
-            get { return this; }
-        }
-
         public Transform transform
         {
             get { return ownTransform; }

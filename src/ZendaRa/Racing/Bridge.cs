@@ -25,7 +25,7 @@ namespace ZendaRa.Racing
             int itemNum = Mathf.RoundToInt(length / itemWidth);
             for (int i = 1; i < itemNum; i++)
             {
-                o = Instantiate(stubM.gameObject) as GameObject;
+                o = Instantiate(stubM.gameObject);
                 o.transform.SetParent(transform);
                 o.name = "node" + i;
                 // Clones are laid out along local x from stubM, one plank width apart.

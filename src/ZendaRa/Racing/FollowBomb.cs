@@ -78,11 +78,9 @@ namespace ZendaRa.Racing
                     TK2DRootObject obj = tran.GetComponent<TK2DRootObject>();
                     if (obj != null)
                     {
-                        var mod = ForceMode2D.Impulse;
 					    // The z component carries the force mode as a number for OnForce to read
 					    // back.
-					    var tForce = new Vector3 (force.x, force.y, (int)mod);
-					    obj.OnForce(tForce);
+					    obj.OnForce(new Vector3 (force.x, force.y, (int)ForceMode2D.Impulse));
                     }
                 }
             }         

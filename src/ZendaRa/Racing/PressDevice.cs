@@ -49,8 +49,8 @@ namespace ZendaRa.Racing
                     TK2DRootObject obj = collider.gameObject.GetComponent<TK2DRootObject>();
                     if (obj != null)
                     {
-                        // z is 1, the number of ForceMode2D.Impulse, for OnForce to decode.
-                        obj.OnForce(new Vector3(dir.x * power, dir.y * power, 1));
+                        // z carries ForceMode2D.Impulse as a number for OnForce to decode.
+                        obj.OnForce(new Vector3(dir.x * power, dir.y * power, (int)ForceMode2D.Impulse));
                     }
                 }
             }

@@ -5,13 +5,13 @@ namespace ZendaRa.Racing
     /// <summary>
     /// 爆炸物
     /// </summary>
-    public class TNT : global::TK2DRootObject {
+    public class TNT : TK2DRootObject {
 
         public float explodePower;
         public float explodeRadius;
         RaycastHit2D[] hit = new RaycastHit2D[10];
         public Color explodeAreaColor = Color.red;
-        public global::XJDeviceType xjDeviceType { get; set; }
+        public XJDeviceType xjDeviceType { get; set; }
         public bool isFinishExplode;
         public float explodeDelayTime;
 
@@ -39,7 +39,7 @@ namespace ZendaRa.Racing
             StartCoroutine(DelayExplode(explodeDelayTime));
         }
 
-        public override void OnMessage (global::TK2DRootObject tK2DRootObject, global::MyEventParameter args = null)
+        public override void OnMessage (TK2DRootObject tK2DRootObject, MyEventParameter args = null)
         {
             StartCoroutine(DelayExplode(explodeDelayTime));
         }
@@ -61,12 +61,12 @@ namespace ZendaRa.Racing
 
                     // Push falls off linearly: with radius 4 and power 10, a body 1 away gets 7.5
                     // and one at 4 or beyond gets 0.
-                    Vector3 speed = direction.normalized * explodePower * Mathf.Clamp01(1 - dis / explodeRadius);
-                    global::TK2DRootObject force = target.GetComponent<global::TK2DRootObject>();
-                    if (force != null)
+                    Vector3 force = direction.normalized * explodePower * Mathf.Clamp01(1 - dis / explodeRadius);
+                    TK2DRootObject obj = target.GetComponent<TK2DRootObject>();
+                    if (obj != null)
                     {
                         // The force mode is carried in the z component of the vector.
-                        force.OnForce(new Vector3(speed.x,speed.y,(int)ForceMode2D.Impulse));
+                        obj.OnForce(new Vector3(force.x,force.y,(int)ForceMode2D.Impulse));
                     }
                 }
             }
