@@ -70,12 +70,12 @@ public class NormalDevice : TK2DRootObject {
                     case ActorType.Rotate:
                         // The target rotation is the start rotation plus the turn from orgDir to
                         // targetDir.
-                        Quaternion tQ = orgRotation * Quaternion.FromToRotation(orgDir, targetDir);
+                        Quaternion turnTarget = orgRotation * Quaternion.FromToRotation(orgDir, targetDir);
 
-                        transform.rotation = Quaternion.RotateTowards(transform.rotation, tQ , Time.fixedDeltaTime * sendAngleSpeed);
+                        transform.rotation = Quaternion.RotateTowards(transform.rotation, turnTarget , Time.fixedDeltaTime * sendAngleSpeed);
                         // The turn finishes once it is at least as far from the start as the
                         // target is.
-                        if (Quaternion.Angle(transform.rotation, orgRotation) >= Quaternion.Angle(tQ, orgRotation))
+                        if (Quaternion.Angle(transform.rotation, orgRotation) >= Quaternion.Angle(turnTarget, orgRotation))
                         {
                             targetRotation = transform.rotation;
                             actorState = ActorState.Finish;

@@ -97,11 +97,11 @@ public class ProjectileDevice : TK2DRootObject
                 attackParticle.SetActive(true);
             }
         }
-        TK2DRootObject tmp = o.GetComponent<TK2DRootObject>();
-        if (tmp != null)
+        TK2DRootObject root = o.GetComponent<TK2DRootObject>();
+        if (root != null)
         {
             // Projectiles inherit this device's damage value.
-            tmp.damage = this.damage;
+            root.damage = this.damage;
         }
         o.SetActive(true);
 

@@ -41,11 +41,11 @@ public class SendMachine : TK2DRootObject
                 break;
             case ActorState.Running:
                 // Target is the rest rotation turned by the angle from orgDir to targetDir.
-                Quaternion tmp =orgRotation*Quaternion.FromToRotation (orgDir, targetDir);
-                transform.rotation = Quaternion.RotateTowards (transform.rotation, tmp, Time.fixedDeltaTime * sendAngleSpeed);
+                Quaternion turnTarget =orgRotation*Quaternion.FromToRotation (orgDir, targetDir);
+                transform.rotation = Quaternion.RotateTowards (transform.rotation, turnTarget, Time.fixedDeltaTime * sendAngleSpeed);
                 // The swing ends once the arm is at least as far from rest as the target, then the
                 // arm turns back.
-                if (Quaternion.Angle (transform.rotation, orgRotation) >= Quaternion.Angle(tmp, orgRotation))
+                if (Quaternion.Angle (transform.rotation, orgRotation) >= Quaternion.Angle(turnTarget, orgRotation))
                 {
                     targetRotation = transform.rotation;
                     actorState = ActorState.InReturn;

@@ -43,13 +43,13 @@ public class ToggleController : MonoBehaviour
         {
             if (targets[i] != null)
             {
-                TK2DRootObject tmp = targets[i].GetComponent<TK2DRootObject> ();
-                if (tmp != null)
+                TK2DRootObject target = targets[i].GetComponent<TK2DRootObject> ();
+                if (target != null)
                 {
                     TK2DRootObject collisionTarget = collision.GetComponent <TK2DRootObject>();
                     // Linked targets get the entry commands, and the colliding object, which may
                     // be null, is passed as the sender.
-                    tmp.OnMessage (collisionTarget, new MyEventParameter(commands));
+                    target.OnMessage (collisionTarget, new MyEventParameter(commands));
                 }
             }
         }
@@ -63,13 +63,13 @@ public class ToggleController : MonoBehaviour
         {
             if (targets[i] != null)
             {
-                TK2DRootObject tmp = targets[i].GetComponent<TK2DRootObject>();
-                if (tmp != null)
+                TK2DRootObject target = targets[i].GetComponent<TK2DRootObject>();
+                if (target != null)
                 {
                     TK2DRootObject collisionTarget = collision.GetComponent<TK2DRootObject>();
                     // Leaving sends leftCommands to the same targets; the leave path posts no
                     // event.
-                    tmp.OnMessage(collisionTarget, new MyEventParameter(leftCommands));
+                    target.OnMessage(collisionTarget, new MyEventParameter(leftCommands));
                 }
             }
         }

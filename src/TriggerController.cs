@@ -82,11 +82,11 @@ public class TriggerController : MonoBehaviour
         {
             if (targets[i] != null)
             {
-                TK2DRootObject tmp = targets[i].GetComponent<TK2DRootObject> ();
-                if (tmp != null)
+                TK2DRootObject target = targets[i].GetComponent<TK2DRootObject> ();
+                if (target != null)
                 {
                     TK2DRootObject collisionTarget = collision.GetComponent<TK2DRootObject>();
-                    tmp.OnMessage(collisionTarget,null);
+                    target.OnMessage(collisionTarget,null);
                 }
             }
         }

@@ -40,14 +40,14 @@ public class WindZone : TK2DRootObject
         if (collision.gameObject.layer == LayerMask.NameToLayer("player") || collision.gameObject.layer == LayerMask.NameToLayer("vehicle")
             || collision.gameObject.layer == LayerMask.NameToLayer("NormalCollider"))
         {
-            TK2DRootObject tmp = collision.GetComponent<TK2DRootObject>();
-            if (tmp != null)
+            TK2DRootObject root = collision.GetComponent<TK2DRootObject>();
+            if (root != null)
             {
-                Vector3 temp = collision.transform.position - transform.position;
+                Vector3 offset = collision.transform.position - transform.position;
                 // The push points outward from the zone centre and has the same strength power at
                 // any distance.
-                Vector3 dir = new Vector3(temp.normalized.x * power, temp.normalized.y * power, 0);
-                tmp.OnForce(dir);
+                Vector3 dir = new Vector3(offset.normalized.x * power, offset.normalized.y * power, 0);
+                root.OnForce(dir);
             }
         }
     }

@@ -196,10 +196,8 @@ namespace ZendaRa.Racing
                     TK2DRootObject root = hitTransform.GetComponent<TK2DRootObject>();
                     if (root != null)
                     {
-                        ForceMode2D forceMode = ForceMode2D.Impulse;
                         // Packs ForceMode2D.Impulse into z for OnForce to read.
-                        Vector3 forceVector = new Vector3(force.x, force.y, (int)forceMode);
-                        root.OnForce(forceVector);
+                        root.OnForce(new Vector3(force.x, force.y, (int)ForceMode2D.Impulse));
                     }
                 }
             }
